@@ -1,0 +1,6 @@
+namespace BillingBotWasm.Client.Pages.Tenants
+{
+    public partial class JaldaFenPrivacyPolicy_v1
+    {
+    }
+}
