@@ -1,7 +1,6 @@
 using BillingBotWasm.Shared.DTOs.BillingBot;
 using BillingBotWasm.Shared.Entities.Halo.PostAssetGroup;
 using System.Text.Json.Serialization;
-using static BillingBotWasm.Shared.Services.HaloAPIService;
 
 namespace BillingBotWasm.Shared.Entities.Halo.PostInvoice;
 
