@@ -1,9 +1,7 @@
 using System.Security.Claims;
-using BillingBotWasm.Shared.DTOs.Account;
 using BillingBotWasm.Shared.Entities;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication.Internal;
-using ITenant = BillingBotWasm.Shared.Entities.Pax8.ITenant;
 
 namespace BillingBotWasm.Client.Infrastructure
 {

@@ -1,16 +1,14 @@
 using BillingBotWasm.Client.Helpers;
-using BillingBotWasm.Client.CustomToken;
 using BillingBotWasm.Client.Repositories;
 using BillingBotWasm.Shared;
-using BillingBotWasm.Shared.Constants;
 using BillingBotWasm.Shared.DTOs.Halo;
-using BillingBotWasm.Shared.DTOs.Ingram;
 using BillingBotWasm.Shared.DTOs.Pax8;
 using BillingBotWasm.Shared.DTOs.Tenant;
 using BillingBotWasm.Shared.Services;
 using Blazored.LocalStorage;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Authorization;
 using System.Security.Claims;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Microsoft.JSInterop;

@@ -618,7 +618,7 @@ namespace BillingBotWasm.Client.Repositories
         /// The service layer for Paddle subscriptions shares this class; the DTO is fully qualified
         /// because its namespace is not imported.
         /// </summary>
-        public async Task<BaseResponse<Shared.DTOs.Paddle.PaddleSubscriptionDTO>> GetTenantPaddle(UserData userData)
+        public async Task<BaseResponse<BillingBotWasm.Shared.DTOs.Paddle.PaddleSubscriptionDTO>> GetTenantPaddle(UserData userData)
         {
             userData.Service = "GetTenantPaddle";
             var tenant_DTO = new Shared.DTOs.Paddle.PaddleSubscriptionDTO();

@@ -5,7 +5,6 @@ using BillingBotWasm.Shared.DTOs.Twilio;
 using BillingBotWasm.Shared.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
-using BillingBotWasm.Shared.DTOs.IngramMicro;
 
 namespace BillingBotWasm.Client.Repositories
 {

@@ -1,12 +1,10 @@
 using BillingBotWasm.Shared;
 using BillingBotWasm.Shared.DTOs;
-using BillingBotWasm.Shared.DTOs.Aws;
 using BillingBotWasm.Shared.Entities;
 using BillingBotWasm.Shared.Entities.Paddle;
 using BillingBotWasm.Shared.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
-using ITenant = BillingBotWasm.Shared.Entities.Pax8.ITenant;
 
 namespace BillingBotWasm.Client.Repositories
 {

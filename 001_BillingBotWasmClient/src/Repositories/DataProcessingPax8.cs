@@ -1,5 +1,4 @@
 using BillingBotWasm.Shared;
-using BillingBotWasm.Shared.Components;
 using BillingBotWasm.Shared.DTOs;
 using BillingBotWasm.Shared.DTOs.Pax8;
 using BillingBotWasm.Shared.Entities.Pax8;
@@ -10,7 +9,6 @@ using Microsoft.JSInterop;
 using BillingBotWasm.Shared.DTOs.Integrations;
 using BillingBotWasm.Shared.Models.Dashboard;
 using BillingBotWasm.Shared.Models.Pax8;
-using BillingBotWasm.Shared.DTOs.Account;
 
 namespace BillingBotWasm.Client.Repositories
 {

@@ -1,4 +1,3 @@
-using BillingBotWasm.Client.Services;
 using BillingBotWasm.Shared.Models;
 using BillingBotWasm.Shared.Services;
 using Microsoft.AspNetCore.Components;

@@ -12,7 +12,6 @@ using Syncfusion.Blazor.Grids;
 using Syncfusion.Blazor.Navigations;
 using BillingBotWasm.Shared.DTOs.Paddle;
 using Syncfusion.Blazor.Notifications;
-using BillingBotWasm.Client.Repositories.Paddle;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.Rendering;
 

@@ -4,7 +4,6 @@ using BillingBotWasm.Client.Helpers;
 using BillingBotWasm.Shared.DTOs.BillingBot;
 using BillingBotWasm.Shared.Entities;
 using BillingBotWasm.Shared.Entities.Halo.GetCustomers;
-using BillingBotWasm.Shared.Entities.Halo.GetRecurringAvailableItems;
 using BillingBotWasm.Shared.Services;
 using BillingBotWasm.Client.Repositories;
 using Syncfusion.Blazor.Grids;

@@ -1,5 +1,4 @@
 using System.Linq.Expressions;
-using BillingBotWasm.Client.Components.Companies;
 using BillingBotWasm.Client.Helpers;
 using BillingBotWasm.Client.Repositories;
 using BillingBotWasm.Shared.DTOs.Integrations;

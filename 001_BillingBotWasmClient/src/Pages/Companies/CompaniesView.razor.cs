@@ -6,8 +6,6 @@ using BillingBotWasm.Shared.DTOs.Paddle;
 using BillingBotWasm.Shared.Entities;
 using BillingBotWasm.Shared.Entities.Halo.GetInvoice;
 using BillingBotWasm.Shared.Entities.Halo.GetRecurringInvoice;
-using BillingBotWasm.Shared.Entities.Integrations;
-using BillingBotWasm.Shared.Entities.ReadyToInvoice;
 using BillingBotWasm.Shared.Services;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;

@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.JSInterop;
 using Syncfusion.Blazor.Notifications;
 using BillingBotWasm.Client.Helpers;
-using BillingBotWasm.Client.Components.Companies;
 using System;
 using BillingBotWasm.Client.Repositories;
 using Syncfusion.Blazor.Popups;

@@ -16,9 +16,9 @@ using BillingBotWasm.Shared.Entities.Pax8;
 using Microsoft.AspNetCore.SignalR.Client;
 using BillingBotWasm.Shared.DTOs.BillingBot;
 using BillingBotWasm.Shared.DTOs.Paddle;
-using BillingBotWasm.Client.Services;
 using BillingBotWasm.Client.Helpers;
 using BillingBotWasm.Client.Pages.Integrations;
+using GetInvoiceWithItems = BillingBotWasm.Shared.Entities.Halo.GetInvoiceWithItems;
 
 namespace BillingBotWasm.Client.Pages.HaloProcessedLines
 {

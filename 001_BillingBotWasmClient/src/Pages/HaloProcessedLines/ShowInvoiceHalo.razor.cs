@@ -1,12 +1,8 @@
 using System.Linq.Expressions;
 using BillingBotWasm.Client.Helpers;
-using BillingBotWasm.Client.Pages.ItemsClassCauseCode;
 using BillingBotWasm.Client.Repositories;
-using BillingBotWasm.Shared.Entities.Autotask.GetIdTaxandNominal;
-using BillingBotWasm.Shared.Entities.Autotask.GetInvoice2;
 using BillingBotWasm.Shared.Entities.Halo.GetInvoice;
 using BillingBotWasm.Shared.Entities.Halo.GetInvoiceWithItems;
-using BillingBotWasm.Shared.Models.BillingBot;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Syncfusion.Blazor.Grids;

@@ -19,14 +19,12 @@ namespace BillingBotWasm.Client.Pages.IngramMicro
     using BillingBotWasm.Shared.Services;
     using BillingBotWasm.Shared.Entities;
     using BillingBotWasm.Shared.DTOs.Halo;
-    using BillingBotWasm.Client.Services;
     using Syncfusion.Blazor.Grids;
     using Syncfusion.Blazor.Popups;
     using Microsoft.AspNetCore.Components.Authorization;
     using BillingBotWasm.Shared.DTOs.BillingBot;
     using Syncfusion.Blazor.Navigations;
     using Syncfusion.Blazor.Splitter;
-    using BillingBotWasm.Shared.DTOs.Entities;
     using BillingBotWasm.Shared.DTOs.Integrations;
     using Syncfusion.Blazor.Inputs;
     using Syncfusion.Blazor.Notifications;

@@ -1,7 +1,6 @@
 using BillingBotWasm.Client.Pages.Companies;
 using BillingBotWasm.Client.Pages.MapProducts;
 using BillingBotWasm.Client.Pages.ReadyToInvoices;
-using BillingBotWasm.Client.Pages.Upload.Modals;
 using BillingBotWasm.Shared.DTOs.BillingBot;
 using BillingBotWasm.Shared.DTOs.Paddle;
 using BillingBotWasm.Shared.Entities;

@@ -1,7 +1,6 @@
 using System;
 using AutoMapper;
 using BillingBotWasm.Client.Helpers;
-using BillingBotWasm.Client.Interfaces;
 using BillingBotWasm.Client.Shared;
 using BillingBotWasm.Shared.DTOs.BillingBot;
 using BillingBotWasm.Shared.Entities;

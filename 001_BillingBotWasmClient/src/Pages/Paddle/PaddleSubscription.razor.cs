@@ -31,7 +31,7 @@ namespace BillingBotWasm.Client.Pages.Paddle
         [Inject] private NavigationManager navigationManager { get; set; } = null!;
 
         private BillingBotWasm.Shared.DTOs.Paddle.PaddleSubscriptionDTO tenantsPaddle { get; set; } = null!;
-        private Shared.Entities.Paddle.PaddleSubscriptionDataResponse paddleSubscriptionDataResponse = new();
+        private BillingBotWasm.Shared.Entities.Paddle.PaddleSubscriptionDataResponse paddleSubscriptionDataResponse = new();
         /// <summary>
         /// Starts as true, so the activate button renders disabled until OnInitializedAsync decides
         /// otherwise.

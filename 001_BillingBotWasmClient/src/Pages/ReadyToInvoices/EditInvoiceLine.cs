@@ -19,7 +19,6 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components.Web;
 using BillingBotWasm.Client.Helpers;
 using BillingBotWasm.Client.Repositories;
-using BillingBotWasm.Shared.Services.FenlaNix;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 
 namespace BillingBotWasm.Client.Pages.ReadyToInvoices

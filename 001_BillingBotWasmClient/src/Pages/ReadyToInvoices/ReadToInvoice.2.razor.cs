@@ -1,7 +1,6 @@
 using Blazored.LocalStorage;
 using BillingBotWasm.Client.Helpers;
 using BillingBotWasm.Client.Repositories;
-using BillingBotWasm.Shared.DTOs.Auth;
 using BillingBotWasm.Shared.DTOs.BillingBot;
 using BillingBotWasm.Shared.DTOs.Halo;
 using BillingBotWasm.Shared.DTOs.Paddle;

@@ -17,17 +17,13 @@ using Syncfusion.Blazor.Notifications;
 using BillingBotWasm.Shared.Helpers;
 using BillingBotWasm.Shared.Entities;
 using BillingBotWasm.Shared.Entities.Halo.GetAccountant;
-using BillingBotWasm.Shared.DTOs.DataReconciliation;
 using Microsoft.AspNetCore.Components.Web;
-using BillingBotWasm.Shared.DTOs.BillingBot.Pax8;
 using Syncfusion.Blazor.Inputs;
 using Syncfusion.Blazor.Calendars;
-using BillingBotWasm.Shared.Templates;
 using static Syncfusion.Blazor.Grids.CommandButtonOptions;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using System.Collections;
-using BillingBotWasm.Shared.Services.Configuration.Pax8;
 using System.Linq;
 using BillingBotWasm.Shared;
 

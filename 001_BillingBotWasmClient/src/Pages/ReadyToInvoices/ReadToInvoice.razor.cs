@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using System.Xml.Linq;
 using BillingBotWasm.Client.Pages.Companies;
 using BillingBotWasm.Client.Pages.MapProducts;
-using BillingBotWasm.Client.Services;
 using BillingBotWasm.Shared.DTOs.BillingBot;
 using BillingBotWasm.Shared.DTOs.Paddle;
 using BillingBotWasm.Shared.Entities;

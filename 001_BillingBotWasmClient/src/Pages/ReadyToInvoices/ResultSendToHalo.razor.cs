@@ -1,8 +1,6 @@
 using BillingBotWasm.Client.Helpers;
 using BillingBotWasm.Client.Repositories;
-using BillingBotWasm.Shared.Entities.File;
 using BillingBotWasm.Shared.Entities.Halo.GetInvoiceWithItems;
-using BillingBotWasm.Shared.Resources;
 using BillingBotWasm.Shared.Services;
 using CsvHelper.Configuration;
 using Microsoft.AspNetCore.Components;
@@ -11,7 +9,6 @@ using Syncfusion.Blazor.Popups;
 using static System.Net.Mime.MediaTypeNames;
 using Syncfusion.Blazor.Notifications;
 using Syncfusion.Blazor.DropDowns;
-using BillingBotWasm.Client.Pages.Administration;
 using Microsoft.AspNetCore.Authorization;
 using BillingBotWasm.Shared.Entities;
 

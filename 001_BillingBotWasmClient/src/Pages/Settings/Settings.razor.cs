@@ -43,7 +43,7 @@ namespace BillingBotWasm.Client.Pages.Settings
         private SfToast ToastObj;
         string ToastPosition = "Right";
         [CascadingParameter] public Task<AuthenticationState> AuthenticationState { get; set; }
-        [CascadingParameter] protected Shared.Services.UserData UserData { get; set; }
+        [CascadingParameter] protected BillingBotWasm.Shared.Services.UserData UserData { get; set; }
         private TenantDTO DataTenant { get; set; } = new TenantDTO();
         private List<XeroDetails> xeroDetails = new List<XeroDetails>();
         private List<QuickBooksDetails> quickBooksDetails = new List<QuickBooksDetails>();
@@ -51,7 +51,7 @@ namespace BillingBotWasm.Client.Pages.Settings
         private List<HaloAccountsCode> haloAccountsCodes = new List<HaloAccountsCode>();
         private List<QBOAccountsCode> qboIncomeAccountsCodes = new List<QBOAccountsCode>();
         private List<QBOAccountsCode> qboExpenseAccountsCodes = new List<QBOAccountsCode>();
-        private List<Shared.Entities.Halo.GetItems.HaloItem> haloItems = new List<Shared.Entities.Halo.GetItems.HaloItem>();
+        private List<BillingBotWasm.Shared.Entities.Halo.GetItems.HaloItem> haloItems = new List<BillingBotWasm.Shared.Entities.Halo.GetItems.HaloItem>();
         private bool enabledDefaultAccountsCode { get; set; } = true;
         private bool enabledDefaultExpenseCode { get; set; } = true;
         private bool enabledDefaultTaxCode { get; set; } = true;

@@ -9,7 +9,6 @@ using Microsoft.Extensions.Logging;
 using Syncfusion.Blazor.Navigations;
 using BillingBotWasm.Client.Helpers;
 using BillingBotWasm.Client.Repositories;
-using BillingBotWasm.Client.Services;
 using BillingBotWasm.Shared.DTOs.Halo;
 using BillingBotWasm.Shared.DTOs.Pax8;
 using BillingBotWasm.Shared.DTOs.Tenant;

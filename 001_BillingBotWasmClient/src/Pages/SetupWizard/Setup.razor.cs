@@ -1,7 +1,6 @@
 using System.Security.Claims;
 using BillingBotWasm.Client.Helpers;
 using BillingBotWasm.Client.Repositories;
-using BillingBotWasm.Client.Services;
 using BillingBotWasm.Shared.DTOs.Halo;
 using BillingBotWasm.Shared.DTOs.Pax8;
 using BillingBotWasm.Shared.DTOs.Tenant;

@@ -31,7 +31,6 @@ using Syncfusion.Blazor.SplitButtons;
 using System.IdentityModel.Tokens.Jwt;
 using System.Security.Claims;
 using BillingBotWasm.Shared.DTOs.Integrations;
-using BillingBotWasm.Shared.Models.Rules;
 using BillingBotWasm.Shared.Models.Integrations;
 
 namespace BillingBotWasm.Client.Pages.Tenants
