@@ -621,14 +621,14 @@ namespace BillingBotWasm.Client.Repositories
         public async Task<BaseResponse<BillingBotWasm.Shared.DTOs.Paddle.PaddleSubscriptionDTO>> GetTenantPaddle(UserData userData)
         {
             userData.Service = "GetTenantPaddle";
-            var tenant_DTO = new Shared.DTOs.Paddle.PaddleSubscriptionDTO();
-            var httpResponse = await repositorio.Post<UserData, Shared.DTOs.Paddle.PaddleSubscriptionDTO>("api/TenantsPaddle/GetTenantPaddle", userData);
+            var tenant_DTO = new BillingBotWasm.Shared.DTOs.Paddle.PaddleSubscriptionDTO();
+            var httpResponse = await repositorio.Post<UserData, BillingBotWasm.Shared.DTOs.Paddle.PaddleSubscriptionDTO>("api/TenantsPaddle/GetTenantPaddle", userData);
             if (httpResponse.Error)
             {
-                return new BaseResponse<Shared.DTOs.Paddle.PaddleSubscriptionDTO> { IsError = true, Message = httpResponse.ErrorMessage };
+                return new BaseResponse<BillingBotWasm.Shared.DTOs.Paddle.PaddleSubscriptionDTO> { IsError = true, Message = httpResponse.ErrorMessage };
             }
             tenant_DTO = httpResponse.Response;
-            return new BaseResponse<Shared.DTOs.Paddle.PaddleSubscriptionDTO> { IsError = false, Message = "Get Tenant Paddle by Email", Entry = tenant_DTO };
+            return new BaseResponse<BillingBotWasm.Shared.DTOs.Paddle.PaddleSubscriptionDTO> { IsError = false, Message = "Get Tenant Paddle by Email", Entry = tenant_DTO };
         }
 
         public async Task<BaseResponse<List<IntegrationCSV>>> GetListIntegrationsCSV(UserData userData)

@@ -16,7 +16,6 @@ using Syncfusion.Blazor.Notifications;
 namespace BillingBotWasm.Client.Pages.IngramMicro
 {
     [Authorize(Roles = "Employee, Tenant")]
-    [Route("/ingrammicroview")]
     public partial class IngramMicroView : ComponentBase
     {
     }

@@ -96,6 +96,14 @@ namespace BillingBotWasm.Client.Pages.IngramMicro
             new Data() { StateLine = "In Queue" },
             new Data() { StateLine = "Invoiced" }
         };
+
+        /// <summary>
+        /// The State column's filter template: filters the lines grid by the chosen state.
+        /// </summary>
+        private async Task GetFilterValue(ChangeEventArgs<string, OrderLineIngramMicro> args, string field)
+        {
+            await GridLines.FilterByColumnAsync(field, "equal", args.Value);
+        }
         /// <summary>
         /// Closes the product-assignment dialog and, when the dialog reports an update, copies the
         /// chosen service-desk product onto the selected order line and saves it. It returns false

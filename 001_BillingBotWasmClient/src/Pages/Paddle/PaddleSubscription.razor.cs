@@ -316,7 +316,7 @@ namespace BillingBotWasm.Client.Pages.Paddle
         {
             try
             {
-                BaseResponse<Shared.Entities.Paddle.PaddleSubscriptionDataResponse> subscriptionResponse = await dataProcessingPaddle.PostActivePaddleSubscriptionAsync(userData);
+                BaseResponse<BillingBotWasm.Shared.Entities.Paddle.PaddleSubscriptionDataResponse> subscriptionResponse = await dataProcessingPaddle.PostActivePaddleSubscriptionAsync(userData);
 
                 // An error response shows the server's message and returns.
                 // paddleSubscriptionDataResponse keeps its previous value and no success message

@@ -24,6 +24,7 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
         [Inject] private DataProcessingBillingBot dataProcessingBillingBot { get; set; }
         private SfGrid<CompaniesIntegration> Grid;
         private SfGrid<ProcessedLine> GridLines;
+        private SfToast ToastObj;
         private TextAlign left = TextAlign.Left;
         private TextAlign center = TextAlign.Center;
         private TextAlign right = TextAlign.Right;

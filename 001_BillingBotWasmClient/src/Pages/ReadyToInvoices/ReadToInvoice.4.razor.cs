@@ -130,6 +130,32 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
          new Data(){ StateLine="In Queue"},
          new Data(){ StateLine="Invoiced"}
         };
+
+        /// <summary>
+        /// The State column's filter: a drop-down of DropDownStates that filters the lines grid.
+        /// </summary>
+        private RenderFragment BuildStateFilterTemplate(object context) => builder =>
+        {
+            builder.OpenComponent<SfDropDownList<string, Data>>(0);
+            builder.AddAttribute(1, "DataSource", DropDownStates);
+            builder.AddAttribute(2, "Placeholder", "Select...");
+            builder.AddAttribute(3, "ChildContent", (RenderFragment)(settings =>
+            {
+                settings.OpenComponent<DropDownListFieldSettings>(4);
+                settings.AddAttribute(5, "Value", "StateLine");
+                settings.CloseComponent();
+                settings.OpenComponent<DropDownListEvents<string, Data>>(6);
+                settings.AddAttribute(7, "ValueChange", EventCallback.Factory.Create<Syncfusion.Blazor.DropDowns.ChangeEventArgs<string, Data>>(this, ChangeStateLine));
+                settings.CloseComponent();
+            }));
+            builder.CloseComponent();
+        };
+
+        /// <summary>
+        /// The Mapped column: whether the line's source product is mapped to a Halo item.
+        /// </summary>
+        private RenderFragment BuildMappedTemplate(object context) => builder =>
+            builder.AddContent(0, (context as ProcessedLine).ProductIdHalo != 0 ? "Yes" : "No");
     public class Data
     {
         public string StateLine { get; set; }

@@ -199,7 +199,7 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
         public async void RowSelectHandler(RowSelectEventArgs<LineSumary> args)
         {
             // Uses a clone so the dialogs work on their own copy of the row.
-            LineSumary = args.Data.Clone();
+            LineSumary = (LineSumary)args.Data.Clone();
             await RefreshGridLines(true);
         }
         public async void RowDeselectHandler(RowDeselectEventArgs<LineSumary> args)
@@ -524,7 +524,7 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
         }
         public async Task RowSelectHandler(RowSelectEventArgs<ProcessedLine> args)
         {
-            processedInvoiceLine = args.Data.Clone();
+            processedInvoiceLine = (ProcessedLine)args.Data.Clone();
         }
         private async Task LoadProcessedInvoiceLine(Guid Id)
         {

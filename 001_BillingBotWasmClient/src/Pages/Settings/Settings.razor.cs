@@ -431,7 +431,7 @@ namespace BillingBotWasm.Client.Pages.Settings
             {
                 // TenantId is parsed from UserData, so the logging path itself throws if TenantId
                 // is not a valid Guid.
-                Shared.Entities.LogError logert = new Shared.Entities.LogError { Id = Guid.NewGuid(), TenantId = Guid.Parse(UserData.TenantId), MessageError = "Error. " + ex.Message + " - " + ex.StackTrace, DateTimeError = DateTime.Now, SourceError = "Settings.LoadUserData", TypeError = "Log_client" };
+                BillingBotWasm.Shared.Entities.LogError logert = new BillingBotWasm.Shared.Entities.LogError { Id = Guid.NewGuid(), TenantId = Guid.Parse(UserData.TenantId), MessageError = "Error. " + ex.Message + " - " + ex.StackTrace, DateTimeError = DateTime.Now, SourceError = "Settings.LoadUserData", TypeError = "Log_client" };
                 await dataProcessingBillingBot.CreateLogError(logert);
                 await showMessage.ShowMessageError(await showMessage.MessageLogError() + " " + ex.Message);
                 return "";
@@ -470,7 +470,7 @@ namespace BillingBotWasm.Client.Pages.Settings
             }
             catch (Exception ex)
             {
-                Shared.Entities.LogError logert = new Shared.Entities.LogError { Id = Guid.NewGuid(), TenantId = Guid.Parse(UserData.TenantId), MessageError = "Error. " + ex.Message + " - " + ex.StackTrace, DateTimeError = DateTime.Now, SourceError = "Settings.UpdateTenantSettings", TypeError = "Log_client" };
+                BillingBotWasm.Shared.Entities.LogError logert = new BillingBotWasm.Shared.Entities.LogError { Id = Guid.NewGuid(), TenantId = Guid.Parse(UserData.TenantId), MessageError = "Error. " + ex.Message + " - " + ex.StackTrace, DateTimeError = DateTime.Now, SourceError = "Settings.UpdateTenantSettings", TypeError = "Log_client" };
                 await dataProcessingBillingBot.CreateLogError(logert);
                 await showMessage.ShowMessageError(await showMessage.MessageLogError() + " " + ex.Message);
             }
@@ -537,7 +537,7 @@ namespace BillingBotWasm.Client.Pages.Settings
                 {
                     haloTaxCodes = getHaloTaxCodesResult.Entry;
                 }
-                BaseResponse<Shared.Entities.Halo.GetItems.HaloItemTable> getHaloItemTableResult = await dataProcessingHalo.GetHaloItemTable(UserData);
+                BaseResponse<BillingBotWasm.Shared.Entities.Halo.GetItems.HaloItemTable> getHaloItemTableResult = await dataProcessingHalo.GetHaloItemTable(UserData);
                 if (getHaloItemTableResult.IsError)
                 {
                     await showMessage.ShowMessageError(getHaloItemTableResult.Message);
@@ -623,7 +623,7 @@ namespace BillingBotWasm.Client.Pages.Settings
                 }
                 if (haloItems.Count > 0)
                 {
-                    foreach (Shared.Entities.Halo.GetItems.HaloItem entry in haloItems)
+                    foreach (BillingBotWasm.Shared.Entities.Halo.GetItems.HaloItem entry in haloItems)
                     {
                         DataDefaultItemCode someone = new DataDefaultItemCode { Id = entry.id.ToString(), Name = entry.name };
                         ListDefaultItemCode.Add(someone);
@@ -644,7 +644,7 @@ namespace BillingBotWasm.Client.Pages.Settings
             }
             catch (Exception ex)
             {
-                Shared.Entities.LogError logert = new Shared.Entities.LogError { Id = Guid.NewGuid(), TenantId = Guid.Parse(UserData.TenantId), MessageError = "Error. " + ex.Message + " - " + ex.StackTrace, DateTimeError = DateTime.Now, SourceError = "Settings.LoadTablesCodes", TypeError = "Log_client" };
+                BillingBotWasm.Shared.Entities.LogError logert = new BillingBotWasm.Shared.Entities.LogError { Id = Guid.NewGuid(), TenantId = Guid.Parse(UserData.TenantId), MessageError = "Error. " + ex.Message + " - " + ex.StackTrace, DateTimeError = DateTime.Now, SourceError = "Settings.LoadTablesCodes", TypeError = "Log_client" };
                 await dataProcessingBillingBot.CreateLogError(logert);
                 await showMessage.ShowMessageError(await showMessage.MessageLogError() + " " + ex.Message);
             }

@@ -30,6 +30,7 @@ namespace BillingBotWasm.Shared.DTOs.BillingBot
         public string WithoutHalo { get; set; }
         
         public bool ExcludeFromInvoice { get; set; }
+        public bool SelectedRecord { get; set; }
 
         public object Clone()
         {
