@@ -23,6 +23,15 @@ public static partial class OutsideServices
 
     public static void MapOutsideServicesApi(this WebApplication app)
     {
+        // The public-IP lookup the create-tenant page makes: the caller's own address.
+        app.MapGet("ip", (HttpContext c) => c.Connection.RemoteIpAddress?.ToString() ?? "");
+        // Pax8's authorisation page: grants a code at once and goes back to the client's redirect_uri.
+        app.MapGet("pax8/authorize", (string redirect_uri, string? state, SampleData data) =>
+        {
+            var code = SampleData.NewToken("pax8code");
+            lock (data.Lock) data.Pax8Codes.Add(code);
+            return Results.Redirect($"{redirect_uri}?code={Uri.EscapeDataString(code)}&state={Uri.EscapeDataString(state ?? "")}");
+        });
         var halo = app.MapGroup("api/Halo");
         // The token of the tenant's Halo PSA: its keys (tenant record, else its "halo" integration) against the sample.
         halo.MapPost("tokenhalo", (TenantDTO tenant, SampleData data, Store store) =>
@@ -184,6 +193,8 @@ public static partial class OutsideServices
         if (i == null) return NotFound("The tenant has no Pax8 integration");
         if (data.CheckKeys("pax8", i.ClientId, i.ClientSecret) is { } refused) return Refused(refused);
         if (!refresh && string.IsNullOrEmpty(u.AuthorizationCodePax8 ?? i.AuthorizationCode)) return Results.Text("Pax8: no authorization code", statusCode: 400);
+        lock (data.Lock)
+            if (!refresh && !data.Pax8Codes.Contains(u.AuthorizationCodePax8 ?? i.AuthorizationCode!)) return Refused("Pax8: authorization code not recognised");
         if (refresh && i.RefreshTokenOAuth2?.StartsWith("refresh.") != true) return Refused("Pax8: refresh token not recognised");
         var token = data.Validate(new ValidateCredentialRequest { IntegrationCode = "pax8", ClientId = i.ClientId, ClientSecret = i.ClientSecret, BaseUrl = "" });
         return Results.Ok(new BaseResponse<ValidateCredentialResponse> { Entry = token, Message = refresh ? "Refresh token Pax8" : "Token Pax8" });

@@ -5,6 +5,7 @@ using ApiServer;
 
 var builder = WebApplication.CreateBuilder(args);
 if (builder.Configuration["urls"] == null) builder.WebHost.UseUrls("http://127.0.0.1:5080");
+builder.WebHost.UseStaticWebAssets();
 builder.Services.AddSingleton<SampleData>();
 builder.Services.AddSingleton<Store>();
 builder.Services.AddSignalR();

@@ -18,6 +18,8 @@ namespace ApiServer;
 public partial class SampleData
 {
     public readonly object Lock = new();
+    /// <summary>The authorisation codes that pax8/authorize has granted.</summary>
+    public readonly HashSet<string> Pax8Codes = new();
     public HaloSample Halo { get; }
     public Pax8Sample Pax8 { get; }
     public TwilioSample Twilio { get; }

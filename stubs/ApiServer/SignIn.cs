@@ -20,7 +20,6 @@ public static class SignIn
     /// <summary>The one client this provider knows; the client's Auth0:ClientId.</summary>
     public const string ClientId = "billingbot-client";
     const string Audience = "billingbot-api";
-    const string RoleClaim = "http://schemas.microsoft.com/ws/2008/06/identity/claims/role";
     const string SessionCookie = "auth0_session";
     const int Lifetime = 3600;
 
@@ -62,15 +61,15 @@ public static class SignIn
 
         // Roles the pages ask for: "Tenant" once the email has a tenant in the store, else
         // "NewTenant" (the same rule Pages/Index.razor.cs applies in memory).
-        JsonArray Roles(string email)
+        string Role(string email)
         {
-            lock (store.Lock) return new JsonArray(store.TenantByEmail(email) != null ? "Tenant" : "NewTenant");
+            lock (store.Lock) return store.TenantByEmail(email) != null ? "Tenant" : "NewTenant";
         }
 
         JsonObject Profile(string email) => new()
         {
             ["sub"] = Sub(email), ["email"] = email, ["email_verified"] = true, ["name"] = email,
-            ["nickname"] = email.Split('@')[0], ["role"] = Roles(email), [RoleClaim] = Roles(email),
+            ["nickname"] = email.Split('@')[0], ["role"] = Role(email),
         };
 
         IResult Tokens(HttpContext c, string email, string scope, string? nonce)

@@ -13,6 +13,7 @@ namespace BillingBotWasm.Client.Pages.Pax8
         [Inject] private DataProcessingBillingBot dataProcessingBillingBot { get; set; } = null!;
 
         [Inject] private NavigationManager navigationManager { get; set; } = null!;
+        [Inject] private Microsoft.Extensions.Configuration.IConfiguration configuration { get; set; } = null!;
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
@@ -39,7 +40,7 @@ namespace BillingBotWasm.Client.Pages.Pax8
                 var redirect_uri = authorizationPax8OAuth2.Entry.redirect_uri;
                 var nonce = "";
                 var audience = "https://api.pax8.com";
-                var pax8loginUrl = $"https://login.pax8.com/authorize?response_type={response_type}&client_id={client_id}&scope={scope}&state={state}&redirect_uri={redirect_uri}&nonce={nonce}&audience={audience}";
+                var pax8loginUrl = $"{configuration["Pax8:Authority"]}/authorize?response_type={response_type}&client_id={client_id}&scope={scope}&state={state}&redirect_uri={redirect_uri}&nonce={nonce}&audience={audience}";
                 navigationManager.NavigateTo(pax8loginUrl, true);
 
             }

@@ -51,7 +51,8 @@ namespace BillingBotWasm.Client.Pages.Tenants
         [Inject] IShowMessages showMessage { get; set; }
 
         //NavigationManager
-        [Inject] NavigationManager navigationManager { get; set; }      
+        [Inject] NavigationManager navigationManager { get; set; }
+        [Inject] Microsoft.Extensions.Configuration.IConfiguration configuration { get; set; }      
       
 
         //Repositories
@@ -777,11 +778,11 @@ namespace BillingBotWasm.Client.Pages.Tenants
                             tenantViewModel.UserId = Guid.NewGuid();
                         }
 
-                        // The public IP comes from the ipify service with a 10-second timeout. A
+                        // The public IP comes from the IpLookupUrl service with a 10-second timeout. A
                         // timeout or failure throws and ends up in the catch block, leaving the
                         // spinner shown.
                         string publicIpAddress = await new HttpClient { Timeout = TimeSpan.FromSeconds(10) }
-                            .GetStringAsync("https://api.ipify.org");
+                            .GetStringAsync(configuration["IpLookupUrl"]);
 
                         Console.WriteLine($"My public IP address is: {publicIpAddress}");
                         IpAddress = publicIpAddress;
