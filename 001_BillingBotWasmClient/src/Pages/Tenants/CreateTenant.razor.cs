@@ -782,7 +782,7 @@ namespace BillingBotWasm.Client.Pages.Tenants
                         // timeout or failure throws and ends up in the catch block, leaving the
                         // spinner shown.
                         string publicIpAddress = await new HttpClient { Timeout = TimeSpan.FromSeconds(10) }
-                            .GetStringAsync(configuration["IpLookupUrl"]);
+                            .GetStringAsync(navigationManager.ToAbsoluteUri(configuration["IpLookupUrl"]));
 
                         Console.WriteLine($"My public IP address is: {publicIpAddress}");
                         IpAddress = publicIpAddress;

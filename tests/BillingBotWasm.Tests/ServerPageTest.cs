@@ -1,0 +1,108 @@
+using System.Net.Http.Json;
+using System.Text.Json;
+using ApiServer;
+using BillingBotWasm.Client.Helpers;
+using BillingBotWasm.Client.Repositories;
+using BillingBotWasm.Shared.Services;
+using Blazored.LocalStorage;
+using Bunit;
+using Bunit.TestDoubles;
+using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace BillingBotWasm.Tests;
+
+/// <summary>The server stand-in hosted in process, its data loaded from its own sample file.</summary>
+public sealed class ApiServerHost : WebApplicationFactory<Program>
+{
+    public static readonly string RepoRoot = FindRoot(AppContext.BaseDirectory);
+
+    static string FindRoot(string dir) =>
+        File.Exists(Path.Combine(dir, "BillingBotWasm.sln")) ? dir : FindRoot(Path.GetDirectoryName(dir)!);
+
+    protected override void ConfigureWebHost(IWebHostBuilder builder) =>
+        builder.UseContentRoot(Path.Combine(RepoRoot, "stubs", "ApiServer"));
+
+    public Store Store => Services.GetRequiredService<Store>();
+    public SampleData Sample => Services.GetRequiredService<SampleData>();
+
+    /// <summary>Signs in through the sign-in stand-in (code flow) and gives the access token.</summary>
+    public async Task<string> AccessTokenFor(string email)
+    {
+        var client = CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
+        const string redirect = "http://localhost/authentication/login-callback";
+        var grant = await client.PostAsync("auth0/authorize", new FormUrlEncodedContent(new Dictionary<string, string>
+        {
+            ["client_id"] = SignIn.ClientId, ["redirect_uri"] = redirect, ["response_type"] = "code", ["scope"] = "openid profile",
+            ["code_challenge"] = "verifier-verifier-verifier-verifier-verifier", ["code_challenge_method"] = "plain", ["email"] = email,
+        }));
+        var code = Microsoft.AspNetCore.WebUtilities.QueryHelpers.ParseQuery(grant.Headers.Location!.Query)["code"].ToString();
+        var token = await client.PostAsync("auth0/oauth/token", new FormUrlEncodedContent(new Dictionary<string, string>
+        {
+            ["grant_type"] = "authorization_code", ["code"] = code, ["redirect_uri"] = redirect, ["client_id"] = SignIn.ClientId,
+            ["code_verifier"] = "verifier-verifier-verifier-verifier-verifier",
+        }));
+        return (await token.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("access_token").GetString()!;
+    }
+}
+
+/// <summary>Hands a page the access token the sign-in stand-in issued.</summary>
+public sealed class StandInTokenProvider(string token) : IAccessTokenProvider
+{
+    public ValueTask<AccessTokenResult> RequestAccessToken() => RequestAccessToken(new AccessTokenRequestOptions());
+    public ValueTask<AccessTokenResult> RequestAccessToken(AccessTokenRequestOptions options) =>
+        ValueTask.FromResult(new AccessTokenResult(AccessTokenResultStatus.Success,
+            new AccessToken { Value = token, Expires = DateTimeOffset.Now.AddHours(1), GrantedScopes = ["openid"] }, "", null));
+}
+
+/// <summary>
+/// A page rendered as the program joins it: the first commit's Repository and DataProcessing
+/// classes over an HttpClient of the in-process server stand-in.
+/// </summary>
+public abstract class ServerPageTest : TestContext
+{
+    protected readonly ApiServerHost Server = new();
+    protected readonly TestAuthorizationContext Auth;
+
+    protected ServerPageTest()
+    {
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        Services.AddSingleton(Server.CreateClient());
+        Services.AddScoped<IRepository, Repository>();
+        Services.AddScoped<DataProcessingBillingBot>();
+        Services.AddScoped<DataProcessingHalo>();
+        Services.AddScoped<DataProcessingPax8>();
+        Services.AddScoped<DataProcessingIngramMicro>();
+        Services.AddScoped<DataProcessingTwilio>();
+        Services.AddScoped<DataProcessingPaddle>();
+        Services.AddScoped<IShowMessages, ShowMessages>();
+        Services.AddSingleton<ServiceMainLayout>();
+        Services.AddAutoMapper(cfg => cfg.AddProfile<AutomapperPerfiles>());
+        Services.AddBlazoredLocalStorage();
+        Services.AddSingleton<IConfiguration>(new ConfigurationBuilder()
+            .AddJsonFile(Path.Combine(ApiServerHost.RepoRoot, "001_BillingBotWasmClient", "src", "wwwroot", "appsettings.json")).Build());
+        Auth = this.AddTestAuthorization();
+    }
+
+    /// <summary>Signs the user in through the stand-in, as the given role.</summary>
+    protected async Task SignInAs(string email, params string[] roles)
+    {
+        Services.AddSingleton<IAccessTokenProvider>(new StandInTokenProvider(await Server.AccessTokenFor(email)));
+        Auth.SetAuthorized(email);
+        Auth.SetClaims(new System.Security.Claims.Claim("sub", "auth0|" + email));
+        Auth.SetRoles(roles);
+    }
+
+    /// <summary>The messages the page showed through SweetAlert (title, text, icon).</summary>
+    protected IEnumerable<string> Alerts() =>
+        JSInterop.Invocations["Swal.fire"].Select(i => string.Join(" | ", i.Arguments));
+
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing) Server.Dispose();
+        base.Dispose(disposing);
+    }
+}
