@@ -219,6 +219,23 @@ public static partial class BillingBotApi
             }
         });
 
+        // The tenant's tokens for the session: the Pax8 OAuth2 token and the seconds left before it
+        // falls due (0 without one), when the client's layout refreshes it.
+        api.MapPost("/Integrations/LoadTokensIntegrationsTenant", (UserData u, Store s) =>
+        {
+            lock (s.Lock)
+            {
+                var t = s.TenantOf(u);
+                if (t == null) return NoTenant;
+                var pax8 = s.Integrations.FirstOrDefault(i => i.TenantId == t.Id && i.CodeIntegration == "pax8" && !string.IsNullOrEmpty(i.AccessTokenOAuth2));
+                return Results.Ok(new UserDataDto
+                {
+                    TenantId = t.Id.ToString(), BaseUrlHalo = t.BaseUrl_Halo, TokenPax8 = pax8?.AccessTokenOAuth2,
+                    TimeExpirationTokenPax8 = pax8 == null ? 0 : Math.Max(0, (pax8.TimeExpirationTokenPax8OAuth2 - DateTime.UtcNow).TotalSeconds),
+                });
+            }
+        });
+
         // A credential test against the outside service's sample account.
         api.MapPost("/Integrations/ValidateIntegration", (ValidateCredentialRequest r, SampleData sd) =>
         {

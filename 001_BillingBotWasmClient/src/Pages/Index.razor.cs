@@ -276,6 +276,14 @@ namespace BillingBotWasm.Client.Pages
                     }
                 }
 
+                // The layout's timer refreshes the Pax8 token when it falls due; a tenant without a
+                // Pax8 token gets no timer.
+                BaseResponse<UserDataDto> tokens = await dataProcessingBillingBot.LoadTokensIntegrationsTenant(userData);
+                if (!tokens.IsError && tokens.Entry.TimeExpirationTokenPax8 > 0)
+                {
+                    serviceMainLayout.Layout.LoadTimerRefreshTokenPax8OAuth2(tokens.Entry.TimeExpirationTokenPax8);
+                }
+
                 userData.PaddleSubscriptionId = tenantsPaddle?.PaddleSubscriptionId;
 
                 userData.BNotMatchReadToinvoice = true;
