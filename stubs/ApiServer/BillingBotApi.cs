@@ -259,8 +259,9 @@ public static partial class BillingBotApi
                     nameof(Integration.ClientId), nameof(Integration.ClientSecret), nameof(Integration.AuthorizationCode), nameof(Integration.AccessTokenOAuth2),
                     nameof(Integration.RefreshTokenOAuth2), nameof(Integration.TimeExpirationTokenPax8OAuth2), nameof(Integration.ConfiguredIntegration));
                 if (d.ModifyCredentialsIntegration) (i.ClientId, i.ClientSecret) = (src.ClientId, src.ClientSecret);
+                // OAuth2 tokens replace the client keys (the pages send them cleared): the integration is migrated.
                 if (!string.IsNullOrEmpty(src.AccessTokenOAuth2))
-                    (i.AccessTokenOAuth2, i.RefreshTokenOAuth2, i.TimeExpirationTokenPax8OAuth2) = (src.AccessTokenOAuth2, src.RefreshTokenOAuth2, src.TimeExpirationTokenPax8OAuth2);
+                    (i.AccessTokenOAuth2, i.RefreshTokenOAuth2, i.TimeExpirationTokenPax8OAuth2, i.ClientId, i.ClientSecret) = (src.AccessTokenOAuth2, src.RefreshTokenOAuth2, src.TimeExpirationTokenPax8OAuth2, src.ClientId, src.ClientSecret);
                 return Results.Ok(new IntegrationResponseDto { Id = i.Id, CodeIntegration = i.CodeIntegration, NameIntegration = i.NameIntegration });
             }
         });

@@ -191,12 +191,13 @@ public static partial class OutsideServices
         Integration? i;
         lock (store.Lock) i = store.TenantOf(u) is { } t ? Find(store, t.Id, u, "pax8") : null;
         if (i == null) return NotFound("The tenant has no Pax8 integration");
-        if (data.CheckKeys("pax8", i.ClientId, i.ClientSecret) is { } refused) return Refused(refused);
+        // Keys are checked while the integration has them; once migrated to OAuth2 the code or refresh token is what counts.
+        if (i.ClientId != null && data.CheckKeys("pax8", i.ClientId, i.ClientSecret) is { } refused) return Refused(refused);
         if (!refresh && string.IsNullOrEmpty(u.AuthorizationCodePax8 ?? i.AuthorizationCode)) return Results.Text("Pax8: no authorization code", statusCode: 400);
         lock (data.Lock)
             if (!refresh && !data.Pax8Codes.Contains(u.AuthorizationCodePax8 ?? i.AuthorizationCode!)) return Refused("Pax8: authorization code not recognised");
         if (refresh && i.RefreshTokenOAuth2?.StartsWith("refresh.") != true) return Refused("Pax8: refresh token not recognised");
-        var token = data.Validate(new ValidateCredentialRequest { IntegrationCode = "pax8", ClientId = i.ClientId, ClientSecret = i.ClientSecret, BaseUrl = "" });
+        var token = data.Validate(new ValidateCredentialRequest { IntegrationCode = "pax8", ClientId = data.Pax8.ClientId, ClientSecret = data.Pax8.ClientSecret, BaseUrl = "" });
         return Results.Ok(new BaseResponse<ValidateCredentialResponse> { Entry = token, Message = refresh ? "Refresh token Pax8" : "Token Pax8" });
     }
 }

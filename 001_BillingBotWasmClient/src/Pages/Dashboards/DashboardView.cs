@@ -261,6 +261,7 @@ namespace BillingBotWasm.Client.Pages.Dashboards
 
         protected override async Task OnInitializedAsync()
         {
+            await LoadUserRole();
 
             // The cascading dashboard object outlives this page, so once a load has set Load,
             // revisiting the page reuses the cached figures and makes no new request.

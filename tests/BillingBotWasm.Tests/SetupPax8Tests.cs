@@ -1,0 +1,116 @@
+using System.Net.Http.Json;
+using BillingBotWasm.Client.Pages.Pax8;
+using BillingBotWasm.Client.Pages.SetupWizard;
+using BillingBotWasm.Shared.DTOs.Integrations;
+using BillingBotWasm.Shared.DTOs.Tenant;
+using BillingBotWasm.Shared.Entities;
+using BillingBotWasm.Shared.Services;
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace BillingBotWasm.Tests;
+
+/// <summary>Issue 7: the setup wizard and Pax8's OAuth2 authorisation.</summary>
+public class SetupPax8Tests : ServerPageTest
+{
+    /// <summary>A tenant with a Pax8 integration on its old client keys, made through the stand-in's URLs.</summary>
+    internal static async Task<Guid> Pax8Tenant(ApiServerHost server, string email)
+    {
+        var (http, halo, pax8) = (server.CreateClient(), server.Sample.Halo, server.Sample.Pax8);
+        (await http.PostAsJsonAsync("api/Tenants/CreateTenant", new TenantViewModel { PrimaryUserEmail = email, TermsOfUse = "Approved",
+            BaseUrl_Halo = halo.BaseUrl, ClientId_Halo = halo.ClientId, ClientSecret_Halo = halo.ClientSecret })).EnsureSuccessStatusCode();
+        var id = server.Store.TenantByEmail(email)!.Id;
+        (await http.PostAsJsonAsync("api/Integrations/CreateIntegration", new SaveIntegrationDto { userData = new UserData { TenantId = id.ToString() },
+            integration = new Integration { CodeIntegration = "pax8", NameIntegration = "Pax8", ClientId = pax8.ClientId, ClientSecret = pax8.ClientSecret, TenantId = id } })).EnsureSuccessStatusCode();
+        server.Store.MarkPaid(email);
+        return id;
+    }
+
+    Integration Pax8Of(Guid tenant) => Server.Store.Integrations.Single(i => i.TenantId == tenant && i.CodeIntegration == "pax8");
+
+    /// <summary>LoginCallBack as Pax8 sends the browser back to it, the tenant id parked in local storage.</summary>
+    void CallBack(string uri, Guid tenant)
+    {
+        JSInterop.Setup<string>("localStorage.getItem", "temporary123").SetResult(tenant.ToString());
+        Services.GetRequiredService<NavigationManager>().NavigateTo(uri);
+        RenderComponent<LoginCallBack>(p => p.AddCascadingValue(new UserData()))
+            .WaitForAssertion(() => JSInterop.VerifyInvoke("closeCurrentTab"), TimeSpan.FromSeconds(10));
+    }
+
+    IRenderedComponent<UpdatePax8Oauth2> CompleteMigration(Guid tenant)
+    {
+        var page = RenderComponent<UpdatePax8Oauth2>(p => p.AddCascadingValue(new UserData { TenantId = tenant.ToString(), CodeIntegration = "pax8" }));
+        page.Find("button").Click();
+        return page;
+    }
+
+    [Fact]
+    public async Task Pax8_grants_a_code_that_the_migration_turns_into_saved_tokens()
+    {
+        var tenant = await Pax8Tenant(Server, "oauth@example.com");
+        await SignInAs("oauth@example.com", "Tenant");
+        var nav = Services.GetRequiredService<NavigationManager>();
+
+        RenderComponent<Pax8Oauth2>().WaitForAssertion(() => Assert.Contains("/pax8/authorize?", nav.Uri), TimeSpan.FromSeconds(10));
+        var grant = await Server.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false }).GetAsync(new Uri(nav.Uri).PathAndQuery);
+        CallBack(grant.Headers.Location!.ToString(), tenant);
+        var code = Pax8Of(tenant).AuthorizationCode;
+        Assert.StartsWith("pax8code.", code);
+
+        CompleteMigration(tenant).WaitForAssertion(() => Assert.EndsWith("/readytoinvoice", nav.Uri), TimeSpan.FromSeconds(10));
+        var pax8 = Pax8Of(tenant);
+        Assert.StartsWith("pax8.", pax8.AccessTokenOAuth2);
+        Assert.StartsWith("refresh.", pax8.RefreshTokenOAuth2);
+        Assert.Null(pax8.ClientId);
+    }
+
+    [Fact]
+    public async Task Completing_without_a_code_or_with_one_Pax8_never_granted_shows_the_error_and_saves_nothing()
+    {
+        var tenant = await Pax8Tenant(Server, "typo@example.com");
+        await SignInAs("typo@example.com", "Tenant");
+
+        CompleteMigration(tenant).WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("tokenpax8OAuth2 400")), TimeSpan.FromSeconds(10));
+        CallBack("http://localhost/logincallback?code=pax8code.typo&state=billingbot", tenant);
+        CompleteMigration(tenant).WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("tokenpax8OAuth2 401")), TimeSpan.FromSeconds(10));
+
+        Assert.Null(Pax8Of(tenant).AccessTokenOAuth2);
+        Assert.DoesNotContain("readytoinvoice", Services.GetRequiredService<NavigationManager>().Uri);
+    }
+
+    [Fact]
+    public async Task Setup_syncs_clients_products_and_the_charges_of_the_period_being_processed()
+    {
+        var tenant = await Pax8Tenant(Server, "setup@example.com");
+        await SignInAs("setup@example.com", "NewTenant");
+        var user = new UserData { PrimaryUserEmail = "setup@example.com", CodeIntegration = "pax8" };
+
+        var page = RenderComponent<Setup>(p => p.AddCascadingValue(user));
+        page.WaitForAssertion(() => Assert.Contains("Finish Setup", page.Markup), TimeSpan.FromSeconds(15));
+
+        // Up to the 6th the previous month is still being processed.
+        var period = (DateTime.Now.Day > 6 ? DateTime.Now : DateTime.Now.AddMonths(-1)).ToString("yyyy-MM");
+        Assert.Equal(period, user.ProcessPeriod);
+        Assert.Equal(tenant.ToString(), user.TenantId);
+        var pax8 = Pax8Of(tenant);
+        Assert.Equal(Server.Sample.Halo.Clients.Count(c => !c.inactive), Server.Store.Companies.Count(c => c.IntegrationId == pax8.Id));
+        Assert.Contains(Server.Store.Products, p => p.IntegrationId == pax8.Id);
+        Assert.All(Server.Store.ProcessedLines.Where(l => l.TenantId == tenant), l => Assert.Equal(period, l.MonthProcess));
+    }
+
+    [Fact]
+    public async Task Setup_shows_a_refused_Halo_key_in_its_toast()
+    {
+        var tenant = await Pax8Tenant(Server, "rotated@example.com");
+        Server.Store.Tenants.Single(t => t.Id == tenant).ClientSecret_Halo = "hs-old-secret";
+        await SignInAs("rotated@example.com", "NewTenant");
+
+        var page = RenderComponent<Setup>(p => p.AddCascadingValue(new UserData { PrimaryUserEmail = "rotated@example.com", CodeIntegration = "pax8" }));
+        page.WaitForAssertion(() => Assert.Contains("Setup Complete", page.Markup), TimeSpan.FromSeconds(15));
+        Assert.Contains("Error!", page.Markup);
+        Assert.Contains("ERROR in", page.Markup);
+    }
+}
