@@ -953,7 +953,7 @@ namespace BillingBotWasm.Client.Pages.Tenants
                     string role = "Tenant"; // Change to your desired role
 
                     // Add claim dynamically
-                    var newClaims = new Claim("http://schemas.microsoft.com/ws/2008/06/identity/claims/role", role);
+                    var newClaims = new Claim(claimsIdentity.RoleClaimType, role);
                     // The role claim is added to the in-memory identity only. It lasts until the
                     // authentication state is rebuilt, and it lets pages that require "Tenant" be
                     // reached without signing in again.
