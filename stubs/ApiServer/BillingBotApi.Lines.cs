@@ -26,7 +26,7 @@ public static partial class BillingBotApi
         s.ProcessedLines.Where(l => l.TenantId == tenantId && (string.IsNullOrEmpty(u.ProcessPeriod) || l.MonthProcess == u.ProcessPeriod));
 
     static void RecheckCompany(Store s, ProcessedLine l) =>
-        l.ExcludeCompany = l.CompanyId is not { } id || s.Companies.FirstOrDefault(c => c.Id == id) is not { } c || c.ExcludeFromInvoice;
+        l.ExcludeCompany = l.CompanyId is { } id ? s.Companies.FirstOrDefault(c => c.Id == id) is not { } c || c.ExcludeFromInvoice : l.ExcludeCompany;
 
     static void MapLines(RouteGroupBuilder api)
     {
@@ -222,7 +222,7 @@ public static partial class BillingBotApi
                     if (l == null) return Fail(404, $"Processed line {sent.Id} not found");
                     if (l.StateLine != Store.Pending) return Fail(409, $"A line of {l.SourceCompanyName} ({l.SourceProductName}) is already {l.StateLine}");
                     if (l.CompanyId == null) return Fail(400, $"{l.SourceCompanyName} has no Halo company assigned");
-                    if (l.ExcludeLine || l.ExcludeCompany) continue;
+                    if (l.ExcludeLine || l.ExcludeCompany || l.ProductIdHalo == 0) continue;
                     var h = Store.Copy(l, new HaloProcessedLine(), nameof(l.Id), nameof(l.StateLine));
                     (h.Id, h.SourceLineId, h.SourceInvoiceIdNumber, h.HaloInvoiceId) = (Guid.NewGuid(), l.Id, l.Pax8InvoiceId, Invoice(l.CompanyId));
                     made.Add((h, () => (l.StateLine, l.HaloProcessedLineId, l.Package, l.LinePackage, l.HaloInvoiceId) = (Store.InQueue, h.Id, package, h.LinePackage, h.HaloInvoiceId)));
@@ -311,9 +311,15 @@ public static partial class BillingBotApi
         {
             lock (s.Lock)
             {
-                if (s.AssignmentCharges.RemoveAll(x => x.Id == a.Id) == 0) return Fail(404, "Assignment charge not found");
-                foreach (var l in s.ProcessedLines.Where(l => l.AssignmentChargesId == a.Id)) l.AssignmentChargesId = null;
-                foreach (var l in s.OrdersIngramMicro.SelectMany(o => o.OrderLinesIngramMicro).Where(l => l.AssignmentChargesId == a.Id)) l.AssignmentChargesId = null;
+                // By its Id, else (as ready to invoice sends it when a line or company is included again) by what it is for.
+                var gone = s.AssignmentCharges.Where(x => x.Id == a.Id).ToList();
+                if (gone.Count == 0) gone = s.AssignmentCharges.Where(x => x.TenantId == a.TenantId && x.TypeAssignment == a.TypeAssignment && x.Integration == a.Integration
+                    && x.SourceCompanyId == a.SourceCompanyId && x.SourceProductId == a.SourceProductId).ToList();
+                if (gone.Count == 0) return Fail(404, "Assignment charge not found");
+                var ids = gone.Select(x => (Guid?)x.Id).ToHashSet();
+                s.AssignmentCharges.RemoveAll(gone.Contains);
+                foreach (var l in s.ProcessedLines.Where(l => ids.Contains(l.AssignmentChargesId))) l.AssignmentChargesId = null;
+                foreach (var l in s.OrdersIngramMicro.SelectMany(o => o.OrderLinesIngramMicro).Where(l => ids.Contains(l.AssignmentChargesId))) l.AssignmentChargesId = null;
                 return Results.Ok();
             }
         });

@@ -29,12 +29,12 @@ public partial class Store
     {
         var c = CompanyFor(l.TenantId, l.IntegrationId, l.SourceCompanyId, l.SourceCompanyName);
         (l.CompanyId, l.HaloCompanyId, l.HaloCompanyName) = (c?.Id, c?.HaloCompanyId ?? 0, c?.HaloCompanyName!);
-        l.ExcludeCompany = c == null || c.ExcludeFromInvoice;
+        l.ExcludeCompany = c != null && c.ExcludeFromInvoice;
         var p = ProductFor(l.TenantId, l.IntegrationId, l.SourceProductId, l.SourceSku);
         var mapped = p != null && p.IdHalo > 0;
         (l.ProductIdHalo, l.NameHalo, l.DescriptionHalo, l.SkuHalo) = mapped ? (p!.IdHalo, p.NameHalo!, p.DescriptionHalo!, p.SkuHalo!) : (0, null!, null!, null!);
         var dropZero = integ?.DropZeroDollarLines == true && l.TotalPrice == 0;
-        l.ExcludeLine = !mapped || p!.ExcludedProduct || dropZero;
+        l.ExcludeLine = p?.ExcludedProduct == true || dropZero;
         l.ResultLine = dropZero || p?.ExcludedProduct == true ? "Excluded" : "Including";
     }
 

@@ -763,9 +763,8 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
                     item.linescount = item.lines!.Count;
                 }
 
-                // Navigates away right after a successful send. Because of that, the
-                // ResultSendToHalo dialog is not opened from this path.
-                navigationManager.NavigateTo("haloprocessedinvoices", false, false);
+                // Shows the invoices Halo answered with in the ResultSendToHalo dialog.
+                ResultSendToHaloVisible = true;
 
             }
             catch (Exception ex)

@@ -603,6 +603,7 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
                     {
                         Id = Guid.NewGuid(),
                         TenantId = Guid.Parse(userData.TenantId),
+                        IntegrationId = Guid.Parse(userData.IntegrationId),
                         IntegrationCompanyId = LineSumary.SourceCompanyId,
                         IntegrationCompanyName = LineSumary.SourceCompanyName,
                         WorkingInvoice = "0"

@@ -52,6 +52,7 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
                 // after haloInvoiceItems holds the fetched entry or the lookup has failed.
                 await LoadInvoiceHaloById(haloInvoiceItems.id);
                 ShowInvoiceHaloVisible = true;
+                StateHasChanged();
             }
         }
 
