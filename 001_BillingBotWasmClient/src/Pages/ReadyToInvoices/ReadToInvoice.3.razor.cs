@@ -226,6 +226,7 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
                 // invoices are built per company.
                 if (linesInvoiceSelected.Where(l => l.CompanyId == null).ToList().Count > 0)
                 {
+                    BuildingInvoicesVisible = false;
                     await showMessage.ShowMessageError("!Error. Some selected records do not have a company assigned");
                     return;
                 }
