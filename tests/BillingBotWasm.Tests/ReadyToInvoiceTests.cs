@@ -1,0 +1,178 @@
+using System.Net.Http.Json;
+using AngleSharp.Dom;
+using BillingBotWasm.Client.Pages.ReadyToInvoices;
+using BillingBotWasm.Shared.DTOs.Integrations;
+using BillingBotWasm.Shared.DTOs.Tenant;
+using BillingBotWasm.Shared.Entities;
+using BillingBotWasm.Shared.Services;
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace BillingBotWasm.Tests;
+
+/// <summary>A paid tenant with a Twilio integration, made through the server's URLs as the program makes them.</summary>
+public static class PaidTenant
+{
+    public static async Task<UserData> Create(ApiServerHost server, string email)
+    {
+        var http = server.CreateClient();
+        var tenant = await (await http.PostAsJsonAsync("api/Tenants/CreateTenant", new TenantViewModel
+        {
+            PrimaryUserEmail = email, TermsOfUse = "Approved", BaseUrl_Halo = server.Sample.Halo.BaseUrl,
+            ClientId_Halo = server.Sample.Halo.ClientId, ClientSecret_Halo = server.Sample.Halo.ClientSecret,
+        })).Content.ReadFromJsonAsync<TenantResponseDto>();
+        server.Store.MarkPaid(email);
+        var user = new UserData { PrimaryUserEmail = email, TenantId = tenant!.Id.ToString(), BaseUrlHalo = tenant.BaseUrlHalo };
+        var twilio = await (await http.PostAsJsonAsync("api/Integrations/CreateIntegration", new SaveIntegrationDto
+        {
+            userData = user,
+            integration = new Integration { CodeIntegration = "twilio", NameIntegration = "Twilio", ClientId = server.Sample.Twilio.AccountSid, ClientSecret = server.Sample.Twilio.AuthToken },
+        })).Content.ReadFromJsonAsync<IntegrationResponseDto>();
+        user.IntegrationIdReadToInvoice = twilio!.Id.ToString();
+        return user;
+    }
+}
+
+/// <summary>
+/// Ready to invoice connects a SignalR HubConnection to /billingbothub, which needs a real socket:
+/// a second stand-in on loopback Kestrel serves the hub, and the page's NavigationManager has its base.
+/// </summary>
+public class ReadyToInvoiceTests : ServerPageTest
+{
+    sealed class HubNavigation : NavigationManager
+    {
+        public HubNavigation(string baseUri) => Initialize(baseUri, baseUri);
+        protected override void NavigateToCore(string uri, NavigationOptions options) => Uri = ToAbsoluteUri(uri).ToString();
+    }
+
+    readonly ApiServerHost hubHost = new();
+
+    public ReadyToInvoiceTests()
+    {
+        hubHost.UseKestrel(0);
+        hubHost.StartServer();
+        var address = hubHost.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.First();
+        Services.AddSingleton<NavigationManager>(new HubNavigation(address + "/"));
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing) hubHost.Dispose();
+        base.Dispose(disposing);
+    }
+
+    static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
+    /// <summary>Signs in, renders the page on period 2026-12 and imports the Twilio charges.</summary>
+    async Task<IRenderedComponent<ReadToInvoice>> PageWithTwilioCharges(string email)
+    {
+        var user = await PaidTenant.Create(Server, email);
+        await SignInAs(email, "Tenant");
+        var page = RenderComponent<ReadToInvoice>(p => p.AddCascadingValue(user));
+        page.WaitForAssertion(() => Assert.Contains("Ready to Invoice", page.Markup), Wait);
+        var months = page.FindAll("select")[1];
+        months.Change(months.QuerySelectorAll("option").First(o => o.TextContent == "2026-12").GetAttribute("value"));
+        Action(page, "Import Twilio Charges");
+        page.WaitForAssertion(() => Assert.Equal(3, Rows(page, "Voice Minutes", "SMS Outbound").Count), Wait);
+        return page;
+    }
+
+    static void Action(IRenderedComponent<ReadToInvoice> page, string item) =>
+        Click(page, () => page.FindAll("button.e-item").FirstOrDefault(b => b.TextContent == item));
+
+    static List<IElement> Rows(IRenderedComponent<ReadToInvoice> page, params string[] texts) =>
+        page.FindAll("tr.e-row").Where(r => texts.Any(r.TextContent.Contains)).ToList();
+
+    /// <summary>
+    /// Clicks what find gives once it is there, outside the wait (the wait runs inside renders),
+    /// after the page's own async void handlers have had a moment to finish rendering.
+    /// </summary>
+    static void Click(IRenderedComponent<ReadToInvoice> page, Func<IElement?> find)
+    {
+        page.WaitForState(() => find() != null, Wait);
+        Thread.Sleep(300);
+        find()!.Click();
+    }
+
+    static void Command(IRenderedComponent<ReadToInvoice> page, string rowText, string title) =>
+        Click(page, () => page.FindAll("tr.e-row").LastOrDefault(r => r.TextContent.Contains(rowText) && r.QuerySelector($"button[title='{title}']") != null)
+            ?.QuerySelector($"button[title='{title}']"));
+
+    [Fact]
+    public async Task Importing_twilio_charges_lists_the_lines_grouped_by_client()
+    {
+        var page = await PageWithTwilioCharges("rti@example.com");
+
+        var summary = page.FindAll("#GridSummary tr.e-row").Select(r => r.TextContent).ToList();
+        Assert.Equal(2, summary.Count);
+        Assert.Contains(summary, s => s.Contains("Harborview Dental - Front Desk") && s.Contains('2'));
+        Assert.Contains(summary, s => s.Contains("Cedar Ridge Logistics - Dispatch") && s.Contains('1'));
+    }
+
+    [Fact]
+    public async Task Queuing_a_client_with_no_halo_company_is_refused_and_the_page_stays_usable()
+    {
+        var page = await PageWithTwilioCharges("rti-unmatched@example.com");
+
+        Action(page, "Queue Charges for HaloPSA");
+        page.WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("No records selected")), Wait);
+
+        Click(page, () => Rows(page, "Cedar Ridge Logistics - Dispatch").LastOrDefault());
+        Action(page, "Queue Charges for HaloPSA");
+        page.WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("do not have a company assigned")), Wait);
+        Assert.DoesNotContain("e-spin-show", page.Find("#spinnercontainer").InnerHtml);
+        Assert.Empty(Server.Store.HaloProcessedLines);
+    }
+
+    [Fact]
+    public async Task Excluding_a_line_keeps_a_charge_and_including_it_again_removes_it()
+    {
+        var page = await PageWithTwilioCharges("rti-exclude@example.com");
+
+        Command(page, "Cedar Ridge Logistics", "Exclude/Include Line");
+        page.WaitForAssertion(() => Assert.Single(Server.Store.AssignmentCharges), Wait);
+        Assert.Equal("ExcludeLine", Server.Store.AssignmentCharges[0].TypeAssignment);
+        page.WaitForAssertion(() => Assert.Contains("e-attr-assignmentcharge", Rows(page, "Cedar Ridge").Last().InnerHtml), Wait);
+
+        Command(page, "Cedar Ridge Logistics", "Exclude/Include Line");
+        page.WaitForAssertion(() => Assert.Empty(Server.Store.AssignmentCharges), Wait);
+        Assert.DoesNotContain(Alerts(), a => a.Contains("not found"));
+        Assert.All(Server.Store.ProcessedLines, l => Assert.False(l.ExcludeLine));
+    }
+
+    [Fact]
+    public async Task A_mapped_client_is_sent_to_halo_and_the_invoice_is_read_back()
+    {
+        var page = await PageWithTwilioCharges("rti-send@example.com");
+
+        page.Find("input[type=checkbox]").Change(false); // Summary View off: the client commands show
+        Command(page, "Harborview Dental - Front Desk", "Map Halo Company");
+        Command(page, "Harborview Dental Group", "Assign To Halo");
+        page.WaitForAssertion(() => Assert.Contains(Server.Store.ProcessedLines, l => l.HaloCompanyId == 12), Wait);
+        page.Find("input[type=checkbox]").Change(true);
+        foreach (var product in new[] { "Voice Minutes Inbound", "SMS Outbound" })
+        {
+            Command(page, "Harborview Dental - Front Desk" + product, "Assign Halo Product");
+            Command(page, "Voice and SMS Usage", "Assign");
+            page.WaitForAssertion(() => Assert.Contains("Yes", Rows(page, "Harborview Dental - Front Desk" + product).Last().TextContent), Wait);
+        }
+        foreach (var product in new[] { "Voice Minutes Inbound", "SMS Outbound" }) Click(page, () => Rows(page, "Harborview Dental - Front Desk" + product).LastOrDefault());
+        Action(page, "Queue Charges for HaloPSA");
+        page.WaitForAssertion(() => Assert.Contains("Send Charges to HaloPSA", page.Markup), Wait);
+
+        Click(page, () => page.FindAll("tr.e-row").FirstOrDefault(r => r.TextContent.Contains("2026-12-")));
+        Click(page, () => page.FindAll("button").FirstOrDefault(b => b.TextContent.Contains("Send Charges to HaloPSA")));
+        page.WaitForAssertion(() => Assert.Contains("Sending result to Halo", page.Markup), Wait);
+        var invoice = Server.Store.ProcessedLines.First(l => l.HaloCompanyId == 12).HaloInvoiceId;
+        Assert.Contains(Rows(page, "Harborview Dental Group"), r => r.TextContent.Contains(invoice.ToString()));
+
+        Command(page, invoice.ToString(), "Show Invoice");
+        page.WaitForAssertion(() => Assert.Contains("Halo Invoice View", page.Markup), Wait);
+        Assert.Equal(2, Rows(page, "Voice and SMS Usage").Count(r => r.TextContent.Contains("EX"))); // the invoice's lines, with Halo's tax code
+        Assert.All(Server.Store.ProcessedLines.Where(l => l.HaloCompanyId == 12), l => Assert.Equal("Invoiced", l.StateLine));
+    }
+}
