@@ -16,7 +16,9 @@ namespace Syncfusion.Blazor.Grids
 
         internal void AddColumn(GridColumn c)
         {
-            Columns.Add(c);
+            // The columns of a stacked header stand in its place, after their parent.
+            var at = c.Parent == null ? -1 : Columns.FindLastIndex(x => x == c.Parent || x.Parent == c.Parent);
+            if (at < 0) Columns.Add(c); else Columns.Insert(at + 1, c);
             // A column that appears after the first render may belong anywhere: rebuild the set so it registers in order.
             if (Rendered && !Rebuilding) { Rebuilding = true; Columns.Clear(); Generation++; }
             Rerender();
@@ -60,10 +62,17 @@ namespace Syncfusion.Blazor.Grids
         [Parameter] public RenderFragment<object>? FilterTemplate { get; set; }
         [Parameter] public FilterSettings? FilterSettings { get; set; }
 
+        /// <summary>The stacked header this column stands under, if any.</summary>
+        [CascadingParameter] public GridColumn? Parent { get; set; }
+        internal bool Stacked;
         internal List<GridCommandColumn> Commands { get; } = new();
         private string? shape;
 
-        protected override void OnInitialized() => Grid?.AddColumn(this);
+        protected override void OnInitialized()
+        {
+            if (Parent != null) Parent.Stacked = true;
+            Grid?.AddColumn(this);
+        }
 
         protected override void OnParametersSet()
         {

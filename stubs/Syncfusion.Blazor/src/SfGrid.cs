@@ -30,7 +30,7 @@ namespace Syncfusion.Blazor.Grids
 
         private GridEvents<TValue>? Events => EventsComponent as GridEvents<TValue>;
         private GridColumn? KeyColumn => Columns.FirstOrDefault(c => c.IsPrimaryKey);
-        private IEnumerable<GridColumn> Shown => Columns.Where(c => c.Visible);
+        private IEnumerable<GridColumn> Shown => Columns.Where(c => c.Visible && !c.Stacked);
 
         /// <summary>The rows shown: DataSource after the search box and column filters.</summary>
         public List<TValue> CurrentViewData => (DataSource ?? Enumerable.Empty<TValue>()).Where(Matches).ToList();
@@ -211,7 +211,7 @@ namespace Syncfusion.Blazor.Grids
             {
                 b.OpenElement(24, "th");
                 if (c.Width != null) b.AddAttribute(25, "style", "width:" + (c.Width.All(char.IsDigit) ? c.Width + "px" : c.Width));
-                b.AddContent(26, c.HeaderText ?? c.Field);
+                b.AddContent(26, (c.Parent == null ? "" : c.Parent.HeaderText + " ") + (c.HeaderText ?? c.Field));
                 b.CloseElement();
             }
             b.CloseElement();
