@@ -401,7 +401,7 @@ public partial class Integrations
                 return;
             }
 
-            dataProcessingBillingBot.DeleteIntegration(integration.Id.ToString());
+            await dataProcessingBillingBot.DeleteIntegration(integration.Id.ToString());
 
             await showMessage.ShowMessageExitoso("Integration removed!");
 

@@ -1,0 +1,130 @@
+using System.Net.Http.Json;
+using BillingBotWasm.Client.Pages.Integrations;
+using BillingBotWasm.Shared.DTOs.Tenant;
+using BillingBotWasm.Shared.Services;
+using Bunit;
+using Xunit;
+
+namespace BillingBotWasm.Tests;
+
+/// <summary>A page test on a tenant made through the stand-in and marked paid, as the subscription check needs.</summary>
+public abstract class PaidTenantTest : ServerPageTest
+{
+    /// <summary>Signs in, creates the tenant with the sample Halo keys and marks it paid.</summary>
+    protected async Task<UserData> PaidTenant(string email)
+    {
+        await SignInAs(email, "Tenant");
+        var halo = Server.Sample.Halo;
+        var reply = await Server.CreateClient().PostAsJsonAsync("api/Tenants/CreateTenant", new TenantViewModel
+        {
+            PrimaryUserEmail = email, TermsOfUse = "Approved", BaseUrl_Halo = halo.BaseUrl, ClientId_Halo = halo.ClientId,
+            ClientSecret_Halo = halo.ClientSecret, DefaultAccountsCode = "4000", DefaultIncomeAccountsName = "4000 Sales - Services",
+        });
+        var tenant = (await reply.Content.ReadFromJsonAsync<TenantResponseDto>())!;
+        Assert.True(Server.Store.MarkPaid(email));
+        return new UserData { TenantId = tenant.Id.ToString(), PrimaryUserEmail = email, BaseUrlHalo = tenant.BaseUrlHalo, EnabledPax8OAuth2 = true };
+    }
+}
+
+public class IntegrationsTests : PaidTenantTest
+{
+    private async Task<IRenderedComponent<Integrations>> OpenPage(string email)
+    {
+        var user = await PaidTenant(email);
+        var page = RenderComponent<Integrations>(p => p.AddCascadingValue(user));
+        page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll("button[title='Add']")), TimeSpan.FromSeconds(10));
+        return page;
+    }
+
+    /// <summary>Acts on the page once what it needs has rendered (tries again for up to 10 s).</summary>
+    internal static void Act(Action act)
+    {
+        for (var tries = 0; ; tries++)
+            try { act(); return; }
+            catch (Exception) when (tries < 50) { Thread.Sleep(200); }
+    }
+
+    private static void Click(IRenderedComponent<Integrations> page, string title, int row) =>
+        Act(() => page.FindAll($"button[title='{title}']")[row].Click());
+
+    private static void Press(IRenderedComponent<Integrations> page, string text) =>
+        Act(() => page.FindAll("button").First(b => b.TextContent == text).Click());
+
+    private static void Type(IRenderedComponent<Integrations> page, string placeholder, string value) =>
+        Act(() => page.Find($"input[placeholder='{placeholder}']").Change(value));
+
+    private static void Pick(IRenderedComponent<Integrations> page, int select, string value) =>
+        Act(() => page.FindAll("select")[select].Change(value));
+
+    [Fact]
+    public async Task A_twilio_integration_is_tested_saved_listed_and_removed()
+    {
+        var page = await OpenPage("int@example.com");
+        var twilio = Server.Sample.Twilio;
+
+        Click(page, "Add", 2);
+        Type(page, "Client ID", twilio.AccountSid);
+        Type(page, "Client Secret", "wrong-token");
+        Press(page, "Test Connection");
+        page.WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("!Error. Invalid Data")), TimeSpan.FromSeconds(10));
+
+        Type(page, "Client Secret", twilio.AuthToken);
+        Press(page, "Test Connection");
+        page.WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("test successful!")), TimeSpan.FromSeconds(10));
+        Pick(page, 2, "1"); // Tax Exempt
+        Act(() => page.Find("input[type=radio][value=AssignLastInvoice]").Change(true));
+        Press(page, "Save Settings");
+
+        page.WaitForAssertion(() => Assert.Contains("Invoice Mode: Assign Last Invoice", page.Markup), TimeSpan.FromSeconds(10));
+        var saved = Assert.Single(Server.Store.Integrations, i => i.CodeIntegration == "twilio");
+        Assert.Equal("Tax Exempt", saved.DefaultTaxAccountsName);
+
+        Click(page, "Remove Integration", 2);
+        page.WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("Integration removed!")), TimeSpan.FromSeconds(10));
+        Assert.DoesNotContain(Server.Store.Integrations, i => i.CodeIntegration == "twilio");
+        page.WaitForAssertion(() => Assert.DoesNotContain("Invoice Mode: Assign Last Invoice", page.Markup), TimeSpan.FromSeconds(10));
+    }
+
+    [Fact]
+    public async Task Commands_on_the_wrong_kind_of_row_are_refused()
+    {
+        var page = await OpenPage("rows@example.com");
+
+        var commands = new[] { ("Add", 0), ("Remove Integration", 1), ("Edit Integration", 2) }; // HaloPSA is always configured, Pax8 and Twilio are not
+        foreach (var (title, row) in commands)
+        {
+            var shown = Alerts().Count();
+            Click(page, title, row);
+            page.WaitForAssertion(() => Assert.Equal(shown + 1, Alerts().Count()), TimeSpan.FromSeconds(10));
+        }
+        Assert.Contains("Integration has already been configured!", Alerts().First());
+        Assert.All(Alerts().Skip(1), a => Assert.Contains("Integration not configured!", a));
+        Assert.Empty(Server.Store.Integrations);
+    }
+
+    [Fact]
+    public async Task Editing_halo_checks_the_new_keys_and_saves_the_defaults_on_the_tenant()
+    {
+        var page = await OpenPage("halo@example.com");
+        var halo = Server.Sample.Halo;
+
+        Click(page, "Edit Integration", 0);
+        Press(page, "Modify Credentials");
+        Type(page, "Client ID", halo.ClientId);
+        Type(page, "Client Secret", "not-the-secret");
+        Press(page, "Test Connection");
+        page.WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("!Error. Invalid Data")), TimeSpan.FromSeconds(10));
+        Act(() => Assert.DoesNotContain(page.FindAll("button"), b => b.TextContent == "Save Settings"));
+
+        Type(page, "Client Secret", halo.ClientSecret);
+        Press(page, "Test Connection");
+        page.WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("test successful!")), TimeSpan.FromSeconds(10));
+        Pick(page, 0, "1");
+        Press(page, "Save Settings");
+
+        page.WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("Settings have been updated.")), TimeSpan.FromSeconds(10));
+        var tenant = Assert.Single(Server.Store.Tenants);
+        Assert.Equal("4100 Sales - Hardware", tenant.DefaultIncomeAccountsName);
+        page.WaitForAssertion(() => Assert.Contains("4100 Sales - Hardware", page.Markup), TimeSpan.FromSeconds(10));
+    }
+}
