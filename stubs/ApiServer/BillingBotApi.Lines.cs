@@ -106,6 +106,8 @@ public static partial class BillingBotApi
             var first = r.LinesProcessed?.FirstOrDefault();
             var period = string.IsNullOrEmpty(u.ProcessPeriod) ? first?.MonthProcess : u.ProcessPeriod;
             if (string.IsNullOrEmpty(period)) return Fail(400, "No period selected");
+            if (r.LinesProcessed is not { Count: > 0 } || r.LinesProcessed.Any(l => string.IsNullOrEmpty(l.SourceCompanyId) && string.IsNullOrEmpty(l.SourceProductId)))
+                return Fail(400, "No CSV lines with a company or product: the file lacks the mapped columns");
             var csvId = Guid.TryParse(u.IntegrationCSVId, out var id) ? id : first?.IntegrationCSVId ?? Guid.Empty;
             if (csvId == Guid.Empty) return Fail(400, "No CSV integration selected");
             await hub.Progress($"Loading {r.LinesProcessed?.Count ?? 0} CSV lines...");

@@ -654,8 +654,8 @@ public class IntegrationsCSV : ComponentBase
             foreach (var fieldCsv in FieldsCsv)
             {
                 i++;
-                // A line is added to linesProcessed only here, when the cell after it arrives, so
-                // the cell count per row must equal FieldTitles.Count.
+                // A line is added to linesProcessed here, when the cell after it arrives (the last
+                // full line after the loop), so the cell count per row must equal FieldTitles.Count.
                 if (i > FieldTitles.Count)
                 {
                     linesProcessed.Add(processedLine);
@@ -741,6 +741,7 @@ public class IntegrationsCSV : ComponentBase
                     processedLine.TotalPrice = double.Parse(FieldValue);
                 }
             }
+            if (i > 0 && i == FieldTitles.Count) linesProcessed.Add(processedLine);
             var request = new ProcessedLineRequest
             {
                 LinesProcessed = linesProcessed,
