@@ -307,13 +307,17 @@ public static partial class BillingBotApi
             }
         });
 
+        // By id; a charge sent without one (the pages' include actions) by the fields that identify it.
         api.MapPost("/AssignmentCharges/DeleteAssignmentCharge", (AssignmentCharge a, Store s) =>
         {
             lock (s.Lock)
             {
-                if (s.AssignmentCharges.RemoveAll(x => x.Id == a.Id) == 0) return Fail(404, "Assignment charge not found");
-                foreach (var l in s.ProcessedLines.Where(l => l.AssignmentChargesId == a.Id)) l.AssignmentChargesId = null;
-                foreach (var l in s.OrdersIngramMicro.SelectMany(o => o.OrderLinesIngramMicro).Where(l => l.AssignmentChargesId == a.Id)) l.AssignmentChargesId = null;
+                var gone = s.AssignmentCharges.Where(x => a.Id != Guid.Empty ? x.Id == a.Id : x.TenantId == a.TenantId && x.TypeAssignment == a.TypeAssignment
+                    && x.Integration == a.Integration && x.SourceCompanyId == a.SourceCompanyId && x.SourceProductId == a.SourceProductId).Select(x => x.Id).ToHashSet();
+                if (gone.Count == 0 && a.Id != Guid.Empty) return Fail(404, "Assignment charge not found");
+                s.AssignmentCharges.RemoveAll(x => gone.Contains(x.Id));
+                foreach (var l in s.ProcessedLines.Where(l => l.AssignmentChargesId is { } id && gone.Contains(id))) l.AssignmentChargesId = null;
+                foreach (var l in s.OrdersIngramMicro.SelectMany(o => o.OrderLinesIngramMicro).Where(l => l.AssignmentChargesId is { } id && gone.Contains(id))) l.AssignmentChargesId = null;
                 return Results.Ok();
             }
         });
@@ -357,7 +361,7 @@ public static partial class BillingBotApi
                     var old = s.OrdersIngramMicro.FirstOrDefault(x => x.Id == o.Id);
                     if (old == null) return Fail(404, $"Order {o.OrderNumber} not found");
                     Store.Copy(o, old, nameof(o.Id), nameof(o.TenantId), nameof(o.IntegrationId), nameof(o.OrderLinesIngramMicro));
-                    old.ExcludeCompany = old.CompanyId == null || s.Companies.FirstOrDefault(c => c.Id == old.CompanyId)?.ExcludeFromInvoice != false;
+                    if (old.CompanyId != null) old.ExcludeCompany = s.Companies.FirstOrDefault(c => c.Id == old.CompanyId)?.ExcludeFromInvoice != false;
                     foreach (var l in o.OrderLinesIngramMicro ?? new())
                         if (old.OrderLinesIngramMicro.FirstOrDefault(x => x.Id == l.Id) is { } ol)
                             Store.Copy(l, ol, nameof(l.Id), nameof(l.OrderIngramMicroId), nameof(l.TenantId), nameof(l.IntegrationId));

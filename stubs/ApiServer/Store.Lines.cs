@@ -90,7 +90,9 @@ public partial class Store
             if (old != null) OrdersIngramMicro.Remove(old);
             (o.Id, o.TenantId, o.IntegrationId, o.MonthProcess) = (id, tenantId, integ.Id, period);
             var c = CompanyFor(tenantId, integ.Id, o.SourceCompanyName, o.SourceCompanyName);
-            (o.CompanyId, o.HaloCompanyId, o.HaloCompanyName, o.ExcludeCompany) = (c?.Id, c?.HaloCompanyId ?? 0, c?.HaloCompanyName!, c == null || c.ExcludeFromInvoice);
+            // Excluded: the company's own flag, or for an unmapped company its "ExcludeCompany" charge.
+            (o.CompanyId, o.HaloCompanyId, o.HaloCompanyName, o.ExcludeCompany) = (c?.Id, c?.HaloCompanyId ?? 0, c?.HaloCompanyName!, c?.ExcludeFromInvoice
+                ?? AssignmentCharges.Any(a => a.TenantId == tenantId && a.TypeAssignment == "ExcludeCompany" && a.SourceCompanyName == o.SourceCompanyName));
             foreach (var l in o.OrderLinesIngramMicro)
             {
                 (l.Id, l.OrderIngramMicroId, l.TenantId, l.IntegrationId, l.StateLine) = (StableId(id, l.IngramOrderLineNumber), id, tenantId, integ.Id, Pending);
@@ -115,7 +117,7 @@ public partial class Store
                 SourceCompanyName = o.SourceCompanyName, CompanyId = o.CompanyId, HaloCompanyId = o.HaloCompanyId, HaloCompanyName = o.HaloCompanyName,
                 CountCompany = list.Count(x => x.SourceCompanyName == o.SourceCompanyName), WithoutHalo = o.CompanyId == null ? "X" : "",
                 InvoiceIdAssing = (o.CompanyId is { } id ? Companies.FirstOrDefault(c => c.Id == id)?.WorkingInvoice : null)!,
-                ExcludeFromInvoice = o.CompanyId is { } cid && Companies.FirstOrDefault(c => c.Id == cid)?.ExcludeFromInvoice == true,
+                ExcludeFromInvoice = o.ExcludeCompany,
             }).ToList(),
         };
     }
