@@ -309,6 +309,7 @@ public static partial class BillingBotApi
             }
         });
 
+        // By id; a charge sent without one (the pages' include actions) by the fields that identify it.
         api.MapPost("/AssignmentCharges/DeleteAssignmentCharge", (AssignmentCharge a, Store s) =>
         {
             lock (s.Lock)
@@ -365,7 +366,7 @@ public static partial class BillingBotApi
                     var old = s.OrdersIngramMicro.FirstOrDefault(x => x.Id == o.Id);
                     if (old == null) return Fail(404, $"Order {o.OrderNumber} not found");
                     Store.Copy(o, old, nameof(o.Id), nameof(o.TenantId), nameof(o.IntegrationId), nameof(o.OrderLinesIngramMicro));
-                    old.ExcludeCompany = old.CompanyId == null || s.Companies.FirstOrDefault(c => c.Id == old.CompanyId)?.ExcludeFromInvoice != false;
+                    if (old.CompanyId != null) old.ExcludeCompany = s.Companies.FirstOrDefault(c => c.Id == old.CompanyId)?.ExcludeFromInvoice != false;
                     foreach (var l in o.OrderLinesIngramMicro ?? new())
                         if (old.OrderLinesIngramMicro.FirstOrDefault(x => x.Id == l.Id) is { } ol)
                             Store.Copy(l, ol, nameof(l.Id), nameof(l.OrderIngramMicroId), nameof(l.TenantId), nameof(l.IntegrationId));
