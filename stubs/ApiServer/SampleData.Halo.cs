@@ -37,19 +37,17 @@ public partial class SampleData
         Halo.Invoices.Where(i => i.client_id == clientId).OrderBy(i => i.invoice_date).ThenBy(i => i.id).LastOrDefault()?.id;
 
     /// <summary>Adds lines to invoice <paramref name="id"/> (0: a new invoice for the client). Gives
-    /// the invoice after, and a backup of it before (none for a new one); null if no such invoice.</summary>
+    /// the invoice after, and a backup of it before (for a new one: its empty state, so reversing it
+    /// empties it); null if no such invoice.</summary>
     public (HaloInvoiceItems Invoice, HaloInvoiceBackups? Backup)? AddLines(int id, int clientId, string? clientName, List<HaloLineInvoice> lines, Guid tenantId, string? package)
     {
         var before = id == 0 ? null : InvoiceById(id);
         if (id != 0 && before == null) return null;
-        HaloInvoiceBackups? backup = null;
-        if (before != null)
-        {
-            backup = new() { InvoiceId = Guid.NewGuid(), TenantId = tenantId, id = before.id, client_id = before.client_id, name = before.name!, invoice_date = before.invoice_date, Package = package! };
-            backup.Lines = Copy<List<HaloInvoiceBackupLines>>(before.lines);
-            backup.Lines.ForEach(l => (l.LineId, l.InvoiceId, l.TenantId) = (Guid.NewGuid(), backup.InvoiceId, tenantId));
-        }
         if (id == 0) id = Halo.Invoices.Select(i => i.id ?? 0).DefaultIfEmpty(5000).Max() + 1;
+        var old = before ?? new HaloInvoiceItems { id = id, client_id = clientId, name = clientName!, invoice_date = DateTime.Today, lines = new() };
+        HaloInvoiceBackups backup = new() { InvoiceId = Guid.NewGuid(), TenantId = tenantId, id = old.id, client_id = old.client_id, name = old.name!, invoice_date = old.invoice_date, Package = package! };
+        backup.Lines = Copy<List<HaloInvoiceBackupLines>>(old.lines);
+        backup.Lines.ForEach(l => (l.LineId, l.InvoiceId, l.TenantId) = (Guid.NewGuid(), backup.InvoiceId, tenantId));
         var all = before?.lines ?? new();
         foreach (var line in lines) { line.id = all.Select(l => l.id).DefaultIfEmpty().Max() + 1; all.Add(line); }
         SetLines(id, clientId, clientName, before?.invoice_date ?? DateTime.Today, all);

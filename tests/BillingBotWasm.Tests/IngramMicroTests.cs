@@ -1,0 +1,96 @@
+using System.Net.Http.Json;
+using AngleSharp.Dom;
+using BillingBotWasm.Client.Pages.IngramMicro;
+using BillingBotWasm.Shared.DTOs.Integrations;
+using BillingBotWasm.Shared.DTOs.Tenant;
+using BillingBotWasm.Shared.Entities;
+using BillingBotWasm.Shared.Services;
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace BillingBotWasm.Tests;
+
+/// <summary>A paid tenant with an Ingram Micro integration, made through the server's URLs as the program makes them.</summary>
+public abstract class PaidIngramTenantTest : ServerPageTest
+{
+    protected UserData User = null!;
+    protected HttpClient Http => Services.GetRequiredService<HttpClient>();
+    static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
+    protected async Task PaidTenantWithIngram(string email)
+    {
+        await SignInAs(email, "Tenant");
+        var halo = Server.Sample.Halo;
+        var tenant = await (await Http.PostAsJsonAsync("api/Tenants/CreateTenant", new TenantViewModel
+        {
+            PrimaryUserEmail = email, TermsOfUse = "Approved", BaseUrl_Halo = halo.BaseUrl, ClientId_Halo = halo.ClientId, ClientSecret_Halo = halo.ClientSecret,
+        })).Content.ReadFromJsonAsync<TenantResponseDto>();
+        Server.Store.MarkPaid(email);
+        // As Index leaves it after sign-in.
+        User = new UserData { TenantId = tenant!.Id.ToString(), PrimaryUserEmail = email, BaseUrlHalo = tenant.BaseUrlHalo, BNotMatchReadToinvoice = true };
+        var ingram = Server.Sample.IngramMicro;
+        (await Http.PostAsJsonAsync("api/Integrations/CreateIntegration", new SaveIntegrationDto
+        {
+            userData = User,
+            integration = new Integration { CodeIntegration = "ingram", NameIntegration = "Ingram Micro", ClientId = ingram.ClientId, ClientSecret = ingram.ClientSecret, CustomerNumberIngram = "20-482913", AssignNewInvoice = true },
+        })).EnsureSuccessStatusCode();
+    }
+
+    protected IRenderedComponent<T> Open<T>() where T : IComponent => RenderComponent<T>(p => p.AddCascadingValue(User));
+
+    protected static void Click(IRenderedFragment page, string selector, string text) =>
+        page.WaitForElements(selector, Wait).First(e => e.TextContent.Contains(text)).Click();
+
+    protected void Until(IRenderedFragment page, Action assertion)
+    {
+        try { page.WaitForAssertion(assertion, Wait); }
+        catch { Console.WriteLine("ALERTS: " + string.Join(" / ", Alerts())); throw; }
+    }
+
+    protected OrderLineIngramMicro Line(string part) => Server.Store.OrdersIngramMicro.SelectMany(o => o.OrderLinesIngramMicro).Single(l => l.IngramPartNumber == part);
+
+    /// <summary>The Ingram page after Import Orders, in the detailed summary view, Harborview's company mapped and its order chosen.</summary>
+    protected IRenderedComponent<IngramMicroView> OrdersWithHarborviewMapped()
+    {
+        var page = Open<IngramMicroView>();
+        Click(page, "button.e-item", "Import Orders");
+        Until(page, () => Assert.Contains("Harborview Dental Group", page.Find("#GridSummary").TextContent));
+        page.FindAll("label.e-checkbox").First(l => l.TextContent.Contains("Summary View")).QuerySelector("input")!.Change(false);
+        Command(page, "#GridSummary", "Harborview", "Map Halo Company");
+        Until(page, () => Assert.Contains("Match Companies", page.Markup));
+        page.FindAll(".e-dialog tbody tr").First(r => r.TextContent.Contains("Harborview")).QuerySelector("button")!.Click();
+        Until(page, () => Assert.Contains("40-81234", page.Find("#GridOrdenIngram").TextContent));
+        Click(page, "#GridOrdenIngram tbody tr", "Harborview");
+        Until(page, () => Assert.Contains("LW-DOCK-USBC", page.Find("#GridOrdenIngramLines").TextContent));
+        return page;
+    }
+
+    /// <summary>Clicks a row's command button once the grid shows it.</summary>
+    protected static void Command(IRenderedFragment page, string grid, string rowText, string title) =>
+        page.WaitForElements($"{grid} tbody tr button[title='{title}']", Wait).First(b => b.Closest("tr")!.TextContent.Contains(rowText)).Click();
+}
+
+public class IngramMicroTests : PaidIngramTenantTest
+{
+    [Fact]
+    public async Task Imported_orders_get_a_Halo_client_and_a_queued_line_is_invoiced_to_Halo()
+    {
+        await PaidTenantWithIngram("im@example.com");
+        var page = OrdersWithHarborviewMapped();
+
+        Click(page, "#GridOrdenIngramLines tbody tr", "LW14-16-512");
+        Click(page, "button.e-item", "Queue Charges for HaloPSA");
+        Until(page, () => Assert.Contains("Send Charges to HaloPSA", page.Markup));
+        Assert.Equal("In Queue", Line("LW14-16-512").StateLine);
+
+        Click(page, "tbody tr", Line("LW14-16-512").Package);
+        page.FindAll("button").First(b => b.TextContent == "Send Charges to HaloPSA").Click();
+        Until(page, () => Assert.Equal("Invoiced", Line("LW14-16-512").StateLine));
+        var invoice = Server.Sample.InvoiceById(Line("LW14-16-512").HaloInvoiceId);
+        Assert.Equal("Harborview Dental Group", invoice!.name);
+        Assert.Contains(invoice.lines, l => l.item_code == "LW14-16-512" && l.qty_order == 2);
+        Assert.Equal("Pending", Line("LW-DOCK-USBC").StateLine);
+    }
+}
