@@ -52,7 +52,7 @@ public abstract class PaidIngramTenantTest : ServerPageTest
     protected OrderLineIngramMicro Line(string part) => Server.Store.OrdersIngramMicro.SelectMany(o => o.OrderLinesIngramMicro).Single(l => l.IngramPartNumber == part);
 
     /// <summary>The Ingram page after Import Orders, in the detailed summary view, Harborview's company mapped and its order chosen.</summary>
-    protected IRenderedComponent<IngramMicroView> OrdersWithHarborviewMapped()
+    protected IRenderedComponent<IngramMicroView> OrdersWithHarborviewMapped(bool automapInvoice = false)
     {
         var page = Open<IngramMicroView>();
         Click(page, "button.e-item", "Import Orders");
@@ -62,14 +62,24 @@ public abstract class PaidIngramTenantTest : ServerPageTest
         Until(page, () => Assert.Contains("Match Companies", page.Markup));
         page.FindAll(".e-dialog tbody tr").First(r => r.TextContent.Contains("Harborview")).QuerySelector("button")!.Click();
         Until(page, () => Assert.Contains("40-81234", page.Find("#GridOrdenIngram").TextContent));
+        if (automapInvoice)
+        {
+            Click(page, "#GridSummary tbody tr", "Harborview");
+            Click(page, "button.e-item", "Automap Invoices");
+            Until(page, () => Assert.NotEqual("0", Server.Store.Companies.Single(c => c.HaloCompanyName == "Harborview Dental Group").WorkingInvoice));
+        }
         Click(page, "#GridOrdenIngram tbody tr", "Harborview");
         Until(page, () => Assert.Contains("LW-DOCK-USBC", page.Find("#GridOrdenIngramLines").TextContent));
         return page;
     }
 
     /// <summary>Clicks a row's command button once the grid shows it.</summary>
-    protected static void Command(IRenderedFragment page, string grid, string rowText, string title) =>
-        page.WaitForElements($"{grid} tbody tr button[title='{title}']", Wait).First(b => b.Closest("tr")!.TextContent.Contains(rowText)).Click();
+    protected static void Command(IRenderedFragment page, string grid, string rowText, string title)
+    {
+        for (var i = 0; ; i++)
+            try { page.WaitForElements($"{grid} tbody tr button[title='{title}']", Wait).First(b => b.Closest("tr")!.TextContent.Contains(rowText)).Click(); return; }
+            catch (Bunit.Rendering.UnknownEventHandlerIdException) when (i < 20) { Thread.Sleep(50); } // the grid was rebuilding
+    }
 }
 
 public class IngramMicroTests : PaidIngramTenantTest
@@ -92,5 +102,53 @@ public class IngramMicroTests : PaidIngramTenantTest
         Assert.Equal("Harborview Dental Group", invoice!.name);
         Assert.Contains(invoice.lines, l => l.item_code == "LW14-16-512" && l.qty_order == 2);
         Assert.Equal("Pending", Line("LW-DOCK-USBC").StateLine);
+    }
+
+    [Fact]
+    public async Task The_page_stops_harmless_mistakes_with_a_message()
+    {
+        await PaidTenantWithIngram("im2@example.com");
+        var page = OrdersWithHarborviewMapped();
+
+        Click(page, "button.e-item", "Queue Charges for HaloPSA");
+        Until(page, () => Assert.Contains(Alerts(), a => a.Contains("No records selected")));
+        Command(page, "#GridOrdenIngramLines", "LW-DOCK-USBC", "Edit");
+        Until(page, () => Assert.Contains(Alerts(), a => a.Contains("Halo product is not assigned!")));
+        Command(page, "#GridSummary", "Harborview", "Map Halo Company");
+        Until(page, () => Assert.Contains(Alerts(), a => a.Contains("Client is already assigned!")));
+        Click(page, "button.e-item", "Automap Invoices");
+        Until(page, () => Assert.Contains(Alerts(), a => a.Contains("No companies selected!")));
+        Assert.Empty(Server.Store.HaloProcessedLines);
+        Assert.Single(Server.Store.Companies);
+    }
+
+    [Fact]
+    public async Task A_line_is_edited_mapped_to_a_Halo_product_and_excluded_or_included_with_its_charge()
+    {
+        await PaidTenantWithIngram("im3@example.com");
+        var page = OrdersWithHarborviewMapped();
+
+        Command(page, "#GridOrdenIngramLines", "LW14-16-512", "Edit");
+        Until(page, () => Assert.Contains("Edit Line Order Ingram Micro", page.Markup));
+        page.Find("input[placeholder='Ingram Notes']").Change("Front desk");
+        page.Find("form").Submit();
+        Until(page, () => Assert.Contains("Front desk", page.Find("#GridOrdenIngramLines").TextContent));
+        Assert.Equal("Front desk", Line("LW14-16-512").LineNotes);
+
+        Command(page, "#GridOrdenIngramLines", "LW-DOCK-USBC", "Assign Halo Product");
+        Until(page, () => Assert.Contains("Fabrikam Endpoint Protection", page.Find(".e-dialog").TextContent));
+        page.FindAll(".e-dialog tbody tr").First(r => r.TextContent.Contains("Fabrikam Endpoint Protection")).QuerySelector("button[title=Assign]")!.Click();
+        Until(page, () => Assert.Equal(102, Line("LW-DOCK-USBC").ProductIdHalo));
+
+        // Imported unmapped, the line starts excluded with no charge behind it.
+        Command(page, "#GridOrdenIngramLines", "LW-DOCK-USBC", "Exclude/Include Line");
+        Until(page, () => Assert.False(Line("LW-DOCK-USBC").ExcludeLine));
+        Command(page, "#GridOrdenIngramLines", "LW-DOCK-USBC", "Exclude/Include Line");
+        Until(page, () => Assert.Equal(Line("LW-DOCK-USBC").AssignmentChargesId, Assert.Single(Server.Store.AssignmentCharges).Id));
+        Assert.True(Line("LW-DOCK-USBC").ExcludeLine);
+        Command(page, "#GridOrdenIngramLines", "LW-DOCK-USBC", "Exclude/Include Line");
+        Until(page, () => Assert.Empty(Server.Store.AssignmentCharges));
+        Assert.Null(Line("LW-DOCK-USBC").AssignmentChargesId);
+        Assert.Empty(Alerts());
     }
 }
