@@ -46,7 +46,7 @@ public abstract class PaidIngramTenantTest : ServerPageTest
     protected void Until(IRenderedFragment page, Action assertion)
     {
         try { page.WaitForAssertion(assertion, Wait); }
-        catch { Console.WriteLine("ALERTS: " + string.Join(" / ", Alerts())); throw; }
+        catch { Console.WriteLine("ALERTS: " + string.Join(" / ", Alerts()) + " LOGS: " + string.Join(" / ", Server.Store.LogErrors.Select(e => e.MessageError))); throw; }
     }
 
     protected OrderLineIngramMicro Line(string part) => Server.Store.OrdersIngramMicro.SelectMany(o => o.OrderLinesIngramMicro).Single(l => l.IngramPartNumber == part);
@@ -61,7 +61,7 @@ public abstract class PaidIngramTenantTest : ServerPageTest
         Command(page, "#GridSummary", "Harborview", "Map Halo Company");
         Until(page, () => Assert.Contains("Match Companies", page.Markup));
         page.FindAll(".e-dialog tbody tr").First(r => r.TextContent.Contains("Harborview")).QuerySelector("button")!.Click();
-        Until(page, () => Assert.Contains("40-81234", page.Find("#GridOrdenIngram").TextContent));
+        Until(page, () => Assert.Contains(Server.Store.OrdersIngramMicro, o => o.OrderNumber == "40-81234" && o.CompanyId != null));
         if (automapInvoice)
         {
             Click(page, "#GridSummary tbody tr", "Harborview");
@@ -71,6 +71,18 @@ public abstract class PaidIngramTenantTest : ServerPageTest
         Click(page, "#GridOrdenIngram tbody tr", "Harborview");
         Until(page, () => Assert.Contains("LW-DOCK-USBC", page.Find("#GridOrdenIngramLines").TextContent));
         return page;
+    }
+
+    /// <summary>Queues the line for Halo from the Ingram page, then sends its package from the queue view.</summary>
+    protected void QueueAndSend(IRenderedComponent<IngramMicroView> page, string part)
+    {
+        Click(page, "#GridOrdenIngramLines tbody tr", part);
+        Click(page, "button.e-item", "Queue Charges for HaloPSA");
+        Until(page, () => Assert.Contains("Send Charges to HaloPSA", page.Markup));
+        Assert.Equal("In Queue", Line(part).StateLine);
+        Click(page, "tbody tr", Line(part).Package);
+        page.FindAll("button").First(b => b.TextContent == "Send Charges to HaloPSA").Click();
+        Until(page, () => Assert.Equal("Invoiced", Line(part).StateLine));
     }
 
     /// <summary>Clicks a row's command button once the grid shows it.</summary>
@@ -90,14 +102,7 @@ public class IngramMicroTests : PaidIngramTenantTest
         await PaidTenantWithIngram("im@example.com");
         var page = OrdersWithHarborviewMapped();
 
-        Click(page, "#GridOrdenIngramLines tbody tr", "LW14-16-512");
-        Click(page, "button.e-item", "Queue Charges for HaloPSA");
-        Until(page, () => Assert.Contains("Send Charges to HaloPSA", page.Markup));
-        Assert.Equal("In Queue", Line("LW14-16-512").StateLine);
-
-        Click(page, "tbody tr", Line("LW14-16-512").Package);
-        page.FindAll("button").First(b => b.TextContent == "Send Charges to HaloPSA").Click();
-        Until(page, () => Assert.Equal("Invoiced", Line("LW14-16-512").StateLine));
+        QueueAndSend(page, "LW14-16-512");
         var invoice = Server.Sample.InvoiceById(Line("LW14-16-512").HaloInvoiceId);
         Assert.Equal("Harborview Dental Group", invoice!.name);
         Assert.Contains(invoice.lines, l => l.item_code == "LW14-16-512" && l.qty_order == 2);
@@ -127,6 +132,7 @@ public class IngramMicroTests : PaidIngramTenantTest
     {
         await PaidTenantWithIngram("im3@example.com");
         var page = OrdersWithHarborviewMapped();
+        string DockRow() => page.FindAll("#GridOrdenIngramLines tbody tr").First(r => r.TextContent.Contains("LW-DOCK-USBC")).TextContent;
 
         Command(page, "#GridOrdenIngramLines", "LW14-16-512", "Edit");
         Until(page, () => Assert.Contains("Edit Line Order Ingram Micro", page.Markup));
@@ -142,9 +148,11 @@ public class IngramMicroTests : PaidIngramTenantTest
 
         // Imported unmapped, the line starts excluded with no charge behind it.
         Command(page, "#GridOrdenIngramLines", "LW-DOCK-USBC", "Exclude/Include Line");
-        Until(page, () => Assert.False(Line("LW-DOCK-USBC").ExcludeLine));
+        Until(page, () => Assert.Contains("Pending0False", DockRow()));
+        Assert.False(Line("LW-DOCK-USBC").ExcludeLine);
         Command(page, "#GridOrdenIngramLines", "LW-DOCK-USBC", "Exclude/Include Line");
-        Until(page, () => Assert.Equal(Line("LW-DOCK-USBC").AssignmentChargesId, Assert.Single(Server.Store.AssignmentCharges).Id));
+        Until(page, () => Assert.Contains("Pending0True", DockRow()));
+        Assert.Equal(Line("LW-DOCK-USBC").AssignmentChargesId, Assert.Single(Server.Store.AssignmentCharges).Id);
         Assert.True(Line("LW-DOCK-USBC").ExcludeLine);
         Command(page, "#GridOrdenIngramLines", "LW-DOCK-USBC", "Exclude/Include Line");
         Until(page, () => Assert.Empty(Server.Store.AssignmentCharges));
