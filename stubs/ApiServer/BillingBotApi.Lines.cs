@@ -318,7 +318,7 @@ public static partial class BillingBotApi
                 var gone = s.AssignmentCharges.Where(x => x.Id == a.Id).ToList();
                 if (gone.Count == 0) gone = s.AssignmentCharges.Where(x => x.TenantId == a.TenantId && x.TypeAssignment == a.TypeAssignment && x.Integration == a.Integration
                     && x.SourceCompanyId == a.SourceCompanyId && x.SourceProductId == a.SourceProductId).ToList();
-                if (gone.Count == 0) return Fail(404, "Assignment charge not found");
+                if (gone.Count == 0 && a.Id != Guid.Empty) return Fail(404, "Assignment charge not found");
                 var ids = gone.Select(x => (Guid?)x.Id).ToHashSet();
                 s.AssignmentCharges.RemoveAll(gone.Contains);
                 foreach (var l in s.ProcessedLines.Where(l => ids.Contains(l.AssignmentChargesId))) l.AssignmentChargesId = null;
