@@ -101,12 +101,18 @@ public class IngramMicroTests : PaidIngramTenantTest
     {
         await PaidTenantWithIngram("im@example.com");
         var page = OrdersWithHarborviewMapped();
+        // The orders grid's CSV export gives the orders shown.
+        page.Find("#GridOrdenIngram_csvexport").Click();
+        Until(page, () => Assert.Single(JSInterop.Invocations["saveAsFile"]));
+        var csv = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String((string)JSInterop.Invocations["saveAsFile"][0].Arguments[1]!));
+        Assert.Contains("40-81234", csv);
 
         QueueAndSend(page, "LW14-16-512");
         var invoice = Server.Sample.InvoiceById(Line("LW14-16-512").HaloInvoiceId);
         Assert.Equal("Harborview Dental Group", invoice!.name);
         Assert.Contains(invoice.lines, l => l.item_code == "LW14-16-512" && l.qty_order == 2);
         Assert.Equal("Pending", Line("LW-DOCK-USBC").StateLine);
+
     }
 
     [Fact]
