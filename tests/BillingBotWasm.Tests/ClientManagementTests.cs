@@ -1,8 +1,6 @@
 using BillingBotWasm.Client.Pages.Companies;
 using BillingBotWasm.Client.Repositories;
 using BillingBotWasm.Shared.DTOs.BillingBot;
-using BillingBotWasm.Shared.DTOs.Integrations;
-using BillingBotWasm.Shared.DTOs.Tenant;
 using BillingBotWasm.Shared.Entities;
 using BillingBotWasm.Shared.Entities.Halo.GetCustomers;
 using BillingBotWasm.Shared.Services;
@@ -21,17 +19,11 @@ public abstract class TenantPageTest : ServerPageTest
     protected async Task<UserData> Tenant(string email, bool paid = true)
     {
         await SignInAs(email, "Tenant");
-        var tenant = await Bot.CreateTenant(new TenantViewModel
-        {
-            PrimaryUserEmail = email, TermsOfUse = "Approved", BaseUrl_Halo = "https://brightpath.halopsa.example",
-            ClientId_Halo = "3f9c2a7e-5b1d-4c8e-a6f2-3d7b1e0c4a91", ClientSecret_Halo = "hs-demo-8Jq2vL5xT9wR3mN6pZ1cF4bK7yH0dG2s",
-        });
-        if (paid) Server.Store.MarkPaid(email);
-        var user = new UserData { TenantId = tenant.Entry.Id.ToString(), PrimaryUserEmail = email };
-        await Bot.CreateIntegration(new SaveIntegrationDto { userData = user, integration = new Integration
-            { CodeIntegration = "pax8", NameIntegration = "Pax8", ClientId = "p8-demo-client-4Kd9Qx2Lm7Tb", ClientSecret = "p8-demo-secret-Vb3Nz8Rt1Yw6Hs5J", AssignRecurringInvoice = true } });
-        await Bot.CreateIntegration(new SaveIntegrationDto { userData = user, integration = new Integration
-            { CodeIntegration = "twilio", NameIntegration = "Twilio", ClientId = "AC4f1e9b2c7d3a5e8f0b6c1d2e3f4a5b6c", ClientSecret = "7c2e9a4b1d6f3e8a0b5c9d2e7f1a4b6c" } });
+        var user = await Server.NewTenant(email, paid);
+        await Server.AddIntegration(user, new Integration
+            { CodeIntegration = "pax8", NameIntegration = "Pax8", ClientId = "p8-demo-client-4Kd9Qx2Lm7Tb", ClientSecret = "p8-demo-secret-Vb3Nz8Rt1Yw6Hs5J", AssignRecurringInvoice = true });
+        await Server.AddIntegration(user, new Integration
+            { CodeIntegration = "twilio", NameIntegration = "Twilio", ClientId = "AC4f1e9b2c7d3a5e8f0b6c1d2e3f4a5b6c", ClientSecret = "7c2e9a4b1d6f3e8a0b5c9d2e7f1a4b6c" });
         return user;
     }
 

@@ -1,8 +1,5 @@
-using System.Net.Http.Json;
 using AngleSharp.Dom;
 using BillingBotWasm.Client.Pages.IngramMicro;
-using BillingBotWasm.Shared.DTOs.Integrations;
-using BillingBotWasm.Shared.DTOs.Tenant;
 using BillingBotWasm.Shared.Entities;
 using BillingBotWasm.Shared.Services;
 using Bunit;
@@ -16,26 +13,16 @@ namespace BillingBotWasm.Tests;
 public abstract class PaidIngramTenantTest : ServerPageTest
 {
     protected UserData User = null!;
-    protected HttpClient Http => Services.GetRequiredService<HttpClient>();
     static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
     protected async Task PaidTenantWithIngram(string email)
     {
         await SignInAs(email, "Tenant");
-        var halo = Server.Sample.Halo;
-        var tenant = await (await Http.PostAsJsonAsync("api/Tenants/CreateTenant", new TenantViewModel
-        {
-            PrimaryUserEmail = email, TermsOfUse = "Approved", BaseUrl_Halo = halo.BaseUrl, ClientId_Halo = halo.ClientId, ClientSecret_Halo = halo.ClientSecret,
-        })).Content.ReadFromJsonAsync<TenantResponseDto>();
-        Server.Store.MarkPaid(email);
         // As Index leaves it after sign-in.
-        User = new UserData { TenantId = tenant!.Id.ToString(), PrimaryUserEmail = email, BaseUrlHalo = tenant.BaseUrlHalo, BNotMatchReadToinvoice = true };
+        User = await Server.NewTenant(email);
+        User.BNotMatchReadToinvoice = true;
         var ingram = Server.Sample.IngramMicro;
-        (await Http.PostAsJsonAsync("api/Integrations/CreateIntegration", new SaveIntegrationDto
-        {
-            userData = User,
-            integration = new Integration { CodeIntegration = "ingram", NameIntegration = "Ingram Micro", ClientId = ingram.ClientId, ClientSecret = ingram.ClientSecret, CustomerNumberIngram = "20-482913", AssignNewInvoice = true },
-        })).EnsureSuccessStatusCode();
+        await Server.AddIntegration(User, new Integration { CodeIntegration = "ingram", NameIntegration = "Ingram Micro", ClientId = ingram.ClientId, ClientSecret = ingram.ClientSecret, CustomerNumberIngram = "20-482913", AssignNewInvoice = true });
     }
 
     protected IRenderedComponent<T> Open<T>() where T : IComponent => RenderComponent<T>(p => p.AddCascadingValue(User));

@@ -1,6 +1,4 @@
-using System.Net.Http.Json;
 using BillingBotWasm.Client.Pages.Integrations;
-using BillingBotWasm.Shared.DTOs.Tenant;
 using BillingBotWasm.Shared.Services;
 using Bunit;
 using Xunit;
@@ -14,15 +12,9 @@ public abstract class PaidTenantTest : ServerPageTest
     protected async Task<UserData> PaidTenant(string email)
     {
         await SignInAs(email, "Tenant");
-        var halo = Server.Sample.Halo;
-        var reply = await Server.CreateClient().PostAsJsonAsync("api/Tenants/CreateTenant", new TenantViewModel
-        {
-            PrimaryUserEmail = email, TermsOfUse = "Approved", BaseUrl_Halo = halo.BaseUrl, ClientId_Halo = halo.ClientId,
-            ClientSecret_Halo = halo.ClientSecret, DefaultAccountsCode = "4000", DefaultIncomeAccountsName = "4000 Sales - Services",
-        });
-        var tenant = (await reply.Content.ReadFromJsonAsync<TenantResponseDto>())!;
-        Assert.True(Server.Store.MarkPaid(email));
-        return new UserData { TenantId = tenant.Id.ToString(), PrimaryUserEmail = email, BaseUrlHalo = tenant.BaseUrlHalo, EnabledPax8OAuth2 = true };
+        var user = await Server.NewTenant(email, also: t => { t.DefaultAccountsCode = "4000"; t.DefaultIncomeAccountsName = "4000 Sales - Services"; });
+        user.EnabledPax8OAuth2 = true;
+        return user;
     }
 }
 

@@ -1,8 +1,5 @@
-using System.Net.Http.Json;
 using AngleSharp.Dom;
 using BillingBotWasm.Client.Pages.ReadyToInvoices;
-using BillingBotWasm.Shared.DTOs.Integrations;
-using BillingBotWasm.Shared.DTOs.Tenant;
 using BillingBotWasm.Shared.Entities;
 using BillingBotWasm.Shared.Services;
 using Bunit;
@@ -19,20 +16,9 @@ public static class PaidTenant
 {
     public static async Task<UserData> Create(ApiServerHost server, string email)
     {
-        var http = server.CreateClient();
-        var tenant = await (await http.PostAsJsonAsync("api/Tenants/CreateTenant", new TenantViewModel
-        {
-            PrimaryUserEmail = email, TermsOfUse = "Approved", BaseUrl_Halo = server.Sample.Halo.BaseUrl,
-            ClientId_Halo = server.Sample.Halo.ClientId, ClientSecret_Halo = server.Sample.Halo.ClientSecret,
-        })).Content.ReadFromJsonAsync<TenantResponseDto>();
-        server.Store.MarkPaid(email);
-        var user = new UserData { PrimaryUserEmail = email, TenantId = tenant!.Id.ToString(), BaseUrlHalo = tenant.BaseUrlHalo };
-        var twilio = await (await http.PostAsJsonAsync("api/Integrations/CreateIntegration", new SaveIntegrationDto
-        {
-            userData = user,
-            integration = new Integration { CodeIntegration = "twilio", NameIntegration = "Twilio", ClientId = server.Sample.Twilio.AccountSid, ClientSecret = server.Sample.Twilio.AuthToken },
-        })).Content.ReadFromJsonAsync<IntegrationResponseDto>();
-        user.IntegrationIdReadToInvoice = twilio!.Id.ToString();
+        var user = await server.NewTenant(email);
+        var twilio = await server.AddIntegration(user, new Integration { CodeIntegration = "twilio", NameIntegration = "Twilio", ClientId = server.Sample.Twilio.AccountSid, ClientSecret = server.Sample.Twilio.AuthToken });
+        user.IntegrationIdReadToInvoice = twilio.Id.ToString();
         return user;
     }
 }

@@ -3,6 +3,9 @@ using System.Text.Json;
 using ApiServer;
 using BillingBotWasm.Client.Helpers;
 using BillingBotWasm.Client.Repositories;
+using BillingBotWasm.Shared.DTOs.Integrations;
+using BillingBotWasm.Shared.DTOs.Tenant;
+using BillingBotWasm.Shared.Entities;
 using BillingBotWasm.Shared.Services;
 using Blazored.LocalStorage;
 using Bunit;
@@ -12,6 +15,7 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Xunit;
 
 namespace BillingBotWasm.Tests;
 
@@ -28,6 +32,25 @@ public sealed class ApiServerHost : WebApplicationFactory<Program>
 
     public Store Store => Services.GetRequiredService<Store>();
     public SampleData Sample => Services.GetRequiredService<SampleData>();
+
+    /// <summary>Creates a tenant with the sample Halo keys through the stand-in's URL, as the create-tenant page does; marked paid unless told not to.</summary>
+    public async Task<UserData> NewTenant(string email, bool paid = true, Action<TenantViewModel>? also = null)
+    {
+        var model = new TenantViewModel { PrimaryUserEmail = email, TermsOfUse = "Approved", BaseUrl_Halo = Sample.Halo.BaseUrl,
+            ClientId_Halo = Sample.Halo.ClientId, ClientSecret_Halo = Sample.Halo.ClientSecret };
+        also?.Invoke(model);
+        var tenant = await (await CreateClient().PostAsJsonAsync("api/Tenants/CreateTenant", model)).Content.ReadFromJsonAsync<TenantResponseDto>();
+        if (paid) Assert.True(Store.MarkPaid(email));
+        return new UserData { TenantId = tenant!.Id.ToString(), PrimaryUserEmail = email, BaseUrlHalo = tenant.BaseUrlHalo };
+    }
+
+    /// <summary>Creates an integration of the user's tenant through the stand-in's URL, as the integrations page does.</summary>
+    public async Task<IntegrationResponseDto> AddIntegration(UserData user, Integration integration)
+    {
+        var reply = await CreateClient().PostAsJsonAsync("api/Integrations/CreateIntegration", new SaveIntegrationDto { userData = user, integration = integration });
+        reply.EnsureSuccessStatusCode();
+        return (await reply.Content.ReadFromJsonAsync<IntegrationResponseDto>())!;
+    }
 
     /// <summary>Signs in through the sign-in stand-in (code flow) and gives the access token.</summary>
     public async Task<string> AccessTokenFor(string email)

@@ -1,8 +1,5 @@
-using System.Net.Http.Json;
 using BillingBotWasm.Client.Pages.Pax8;
 using BillingBotWasm.Client.Pages.SetupWizard;
-using BillingBotWasm.Shared.DTOs.Integrations;
-using BillingBotWasm.Shared.DTOs.Tenant;
 using BillingBotWasm.Shared.Entities;
 using BillingBotWasm.Shared.Services;
 using Bunit;
@@ -19,13 +16,10 @@ public class SetupPax8Tests : ServerPageTest
     /// <summary>A tenant with a Pax8 integration on its old client keys, made through the stand-in's URLs.</summary>
     internal static async Task<Guid> Pax8Tenant(ApiServerHost server, string email)
     {
-        var (http, halo, pax8) = (server.CreateClient(), server.Sample.Halo, server.Sample.Pax8);
-        (await http.PostAsJsonAsync("api/Tenants/CreateTenant", new TenantViewModel { PrimaryUserEmail = email, TermsOfUse = "Approved",
-            BaseUrl_Halo = halo.BaseUrl, ClientId_Halo = halo.ClientId, ClientSecret_Halo = halo.ClientSecret })).EnsureSuccessStatusCode();
-        var id = server.Store.TenantByEmail(email)!.Id;
-        (await http.PostAsJsonAsync("api/Integrations/CreateIntegration", new SaveIntegrationDto { userData = new UserData { TenantId = id.ToString() },
-            integration = new Integration { CodeIntegration = "pax8", NameIntegration = "Pax8", ClientId = pax8.ClientId, ClientSecret = pax8.ClientSecret, TenantId = id } })).EnsureSuccessStatusCode();
-        server.Store.MarkPaid(email);
+        var id = Guid.Parse((await server.NewTenant(email)).TenantId!);
+        var pax8 = server.Sample.Pax8;
+        await server.AddIntegration(new UserData { TenantId = id.ToString() },
+            new Integration { CodeIntegration = "pax8", NameIntegration = "Pax8", ClientId = pax8.ClientId, ClientSecret = pax8.ClientSecret, TenantId = id });
         return id;
     }
 

@@ -26,7 +26,7 @@ public class SignInTests : ServerPageTest
     public async Task A_tenant_lands_by_its_subscription_and_only_a_paid_one_is_saved_for_invoicing()
     {
         await SignInAs("land@example.com");
-        var tenantId = SubscriptionTests.NewTenant(Server.Store, "land@example.com").TenantId;
+        var tenantId = (await Server.NewTenant("land@example.com", paid: false)).TenantId;
         var nav = Services.GetRequiredService<NavigationManager>();
 
         RenderComponent<IndexPage>(p => p.AddCascadingValue(new UserData()))
@@ -46,7 +46,7 @@ public class SignInTests : ServerPageTest
     public async Task The_layout_refreshes_a_due_Pax8_token_and_saves_it()
     {
         await SignInAs("pax@example.com");
-        var tenantId = Guid.Parse(SubscriptionTests.NewTenant(Server.Store, "pax@example.com").TenantId!);
+        var tenantId = Guid.Parse((await Server.NewTenant("pax@example.com", paid: false)).TenantId!);
         Server.Store.MarkPaid("pax@example.com");
         var pax8 = new Integration
         {

@@ -1,8 +1,6 @@
-using ApiServer;
 using BillingBotWasm.Client.Pages.MapProducts;
 using BillingBotWasm.Client.Pages.Paddle;
 using BillingBotWasm.Client.Pages.ReadyToInvoices;
-using BillingBotWasm.Shared.Entities;
 using BillingBotWasm.Shared.Services;
 using Bunit;
 using Microsoft.AspNetCore.Components;
@@ -13,19 +11,12 @@ namespace BillingBotWasm.Tests;
 
 public class SubscriptionTests : ServerPageTest
 {
-    /// <summary>A tenant as the stand-in's CreateTenant leaves it: Halo keys, an unpaid subscription record.</summary>
-    internal static UserData NewTenant(Store store, string email)
-    {
-        var t = new Tenant { Id = Guid.NewGuid(), PrimaryUserEmail = email, BaseUrl_Halo = "https://brightpath.halopsa.example" };
-        lock (store.Lock) { store.Tenants.Add(t); store.NewSubscription(t); store.Version20.Add(t.Id); }
-        return new UserData { TenantId = t.Id.ToString(), PrimaryUserEmail = email, Role = "Tenant" };
-    }
-
     [Fact]
     public async Task An_unpaid_tenant_can_only_sign_up_and_once_paid_activates_and_passes_the_check()
     {
         await SignInAs("sub@example.com", "Tenant");
-        var user = NewTenant(Server.Store, "sub@example.com");
+        var user = await Server.NewTenant("sub@example.com", paid: false);
+        user.Role = "Tenant";
         var page = RenderComponent<PaddleSubscription>(p => p.AddCascadingValue(user));
         AngleSharp.Dom.IElement Button(string text) => page.FindAll("button").First(b => b.TextContent.Trim() == text);
 
@@ -52,7 +43,8 @@ public class SubscriptionTests : ServerPageTest
     public async Task Activating_an_unpaid_tenant_shows_the_billing_refusal()
     {
         await SignInAs("trial@example.com", "Tenant");
-        var user = NewTenant(Server.Store, "trial@example.com");
+        var user = await Server.NewTenant("trial@example.com", paid: false);
+        user.Role = "Tenant";
         var dialog = RenderComponent<ShowSubscriptionPaddle>(p => p.AddCascadingValue(user).Add(d => d.ShowSubscriptionPaddleVisible, true));
 
         dialog.FindAll("button").First(b => b.TextContent.Trim() == "Activate Now").Click();
