@@ -36,14 +36,7 @@ public class CreateTenantTests : ServerPageTest
     }
 
     static IElement Button(IRenderedFragment page, string text) => page.FindAll("button").First(b => b.TextContent.Contains(text));
-    static IElement Box(IRenderedFragment page, string label) => page.FindAll("label").First(l => l.TextContent.Contains(label)).QuerySelector("input")!;
-    static Task Set(IElement e, object value) => e.ChangeAsync(new ChangeEventArgs { Value = value });
     static Task Click(IRenderedFragment page, string text) => Button(page, text).ClickAsync(new MouseEventArgs());
-    static Task Pick(IRenderedFragment page, int select, string text)
-    {
-        var s = page.FindAll("select")[select];
-        return Set(s, (s.QuerySelectorAll("option").Select(o => o.TextContent).ToList().IndexOf(text) - 1).ToString());
-    }
 
     async Task TestKeys(IRenderedComponent<CreateTenant> page, string secret)
     {

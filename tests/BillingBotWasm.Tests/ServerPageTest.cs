@@ -1,5 +1,6 @@
 using System.Net.Http.Json;
 using System.Text.Json;
+using AngleSharp.Dom;
 using ApiServer;
 using BillingBotWasm.Client.Helpers;
 using BillingBotWasm.Client.Repositories;
@@ -10,6 +11,7 @@ using BillingBotWasm.Shared.Services;
 using Blazored.LocalStorage;
 using Bunit;
 using Bunit.TestDoubles;
+using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -117,6 +119,15 @@ public abstract class ServerPageTest : TestContext
         Auth.SetAuthorized(email);
         Auth.SetClaims(new System.Security.Claims.Claim("sub", "auth0|" + email));
         Auth.SetRoles(roles);
+    }
+
+    /// <summary>The input of the label that reads so; a value changed as the browser does; the option of a select picked by its text.</summary>
+    protected static IElement Box(IRenderedFragment page, string label) => page.FindAll("label").First(l => l.TextContent.Contains(label)).QuerySelector("input")!;
+    protected static Task Set(IElement e, object value) => e.ChangeAsync(new ChangeEventArgs { Value = value });
+    protected static Task Pick(IRenderedFragment page, int select, string text)
+    {
+        var s = page.FindAll("select")[select];
+        return Set(s, (s.QuerySelectorAll("option").Select(o => o.TextContent).ToList().IndexOf(text) - 1).ToString());
     }
 
     /// <summary>The messages the page showed through SweetAlert (title, text, icon).</summary>

@@ -35,14 +35,7 @@ public class SettingsTests : ServerPageTest
         return page;
     }
 
-    static IElement Box(IRenderedFragment page, string label) => page.FindAll("label").First(l => l.TextContent.Contains(label)).QuerySelector("input")!;
-    static Task Set(IElement e, object value) => e.ChangeAsync(new ChangeEventArgs { Value = value });
     static string Chosen(IRenderedFragment page, int select) => page.FindAll("select")[select].QuerySelector("option[selected]")?.TextContent;
-    static Task Pick(IRenderedFragment page, int select, string text)
-    {
-        var s = page.FindAll("select")[select];
-        return Set(s, (s.QuerySelectorAll("option").Select(o => o.TextContent).ToList().IndexOf(text) - 1).ToString());
-    }
 
     async Task Save(IRenderedFragment page)
     {
