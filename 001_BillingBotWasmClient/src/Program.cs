@@ -1,5 +1,6 @@
 using BillingBotWasm.Client;
 using BillingBotWasm.Client.Helpers;
+using BillingBotWasm.Client.Infrastructure;
 using BillingBotWasm.Client.Repositories;
 using Blazored.LocalStorage;
 using Microsoft.AspNetCore.Components.Web;
@@ -23,12 +24,12 @@ builder.Services.AddAutoMapper(cfg => cfg.AddProfile<AutomapperPerfiles>());
 builder.Services.AddBlazoredLocalStorage();
 
 // Sign-in through the Auth0 provider named in wwwroot/appsettings.json; the pages' roles come
-// from the "role" claim of the signed-in user.
+// from the "role" claim of the signed-in user (a list of roles gives one claim each).
 builder.Services.AddOidcAuthentication(options =>
 {
     builder.Configuration.Bind("Auth0", options.ProviderOptions);
     options.ProviderOptions.ResponseType = "code";
     options.UserOptions.RoleClaim = "role";
-});
+}).AddAccountClaimsPrincipalFactory<RolesClaimsPrincipalFactory>();
 
 await builder.Build().RunAsync();

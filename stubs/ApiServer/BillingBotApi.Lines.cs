@@ -37,7 +37,8 @@ public static partial class BillingBotApi
                 var t = s.TenantOf(u);
                 if (t == null) return NoTenant;
                 var i = s.IntegrationOf(t.Id, u);
-                var csv = u.FilterCSV && Guid.TryParse(u.IntegrationCSVId, out var cid) ? cid : (Guid?)null;
+                // The CSV layout filters the lines of the CSV integration only (FilterCSV stays set after another integration is picked).
+                var csv = u.FilterCSV && i?.CodeIntegration == "csv" && Guid.TryParse(u.IntegrationCSVId, out var cid) ? cid : (Guid?)null;
                 return Results.Ok(s.LinesResponse(PeriodLines(s, t.Id, u).Where(l => (i == null || l.IntegrationId == i.Id) && (csv == null || l.IntegrationCSVId == csv))));
             }
         });
@@ -80,7 +81,7 @@ public static partial class BillingBotApi
         {
             if (string.IsNullOrEmpty(u.ProcessPeriod)) return Fail(400, "No period selected");
             Integration? i;
-            lock (s.Lock) i = s.TenantOf(u) is { } t ? s.IntegrationOf(t.Id, u) : null;
+            lock (s.Lock) i = s.TenantOf(u) is { } t ? s.SyncIntegrationOf(t.Id, u) : null;
             if (i == null) return Fail(404, "Integration not found");
             await hub.Progress($"Loading {i.NameIntegration ?? i.CodeIntegration} lines for {u.ProcessPeriod}...");
             List<ProcessedLine> fresh;
@@ -273,7 +274,14 @@ public static partial class BillingBotApi
 
         api.MapPost("/AssignmentCharges/GetListAssignmentCharges", (UserData u, Store s) =>
         {
-            lock (s.Lock) return s.TenantOf(u) is { } t ? Results.Ok(s.AssignmentCharges.Where(a => a.TenantId == t.Id).ToList()) : NoTenant;
+            lock (s.Lock)
+            {
+                var t = s.TenantOf(u);
+                if (t == null) return NoTenant;
+                var list = s.AssignmentCharges.Where(a => a.TenantId == t.Id).Select(a => SampleData.Copy<AssignmentCharge>(a)).ToList();
+                list.ForEach(a => a.CompanyName = s.Companies.FirstOrDefault(c => c.Id == a.CompanyId)?.HaloCompanyName);
+                return Results.Ok(list);
+            }
         });
 
         api.MapPost("/AssignmentCharges/GetAssignmentCharge/{id:guid}", (Guid id, UserData u, Store s) =>
@@ -309,7 +317,7 @@ public static partial class BillingBotApi
             }
         });
 
-        // By id; a charge sent without one (the pages' include actions) by the fields that identify it.
+        // By id, else by the fields that identify it; nothing left to remove is no error (an include sends a fresh id).
         api.MapPost("/AssignmentCharges/DeleteAssignmentCharge", (AssignmentCharge a, Store s) =>
         {
             lock (s.Lock)
@@ -318,7 +326,6 @@ public static partial class BillingBotApi
                 var gone = s.AssignmentCharges.Where(x => x.Id == a.Id).ToList();
                 if (gone.Count == 0) gone = s.AssignmentCharges.Where(x => x.TenantId == a.TenantId && x.TypeAssignment == a.TypeAssignment && x.Integration == a.Integration
                     && x.SourceCompanyId == a.SourceCompanyId && x.SourceProductId == a.SourceProductId).ToList();
-                if (gone.Count == 0 && a.Id != Guid.Empty) return Fail(404, "Assignment charge not found");
                 var ids = gone.Select(x => (Guid?)x.Id).ToHashSet();
                 s.AssignmentCharges.RemoveAll(gone.Contains);
                 foreach (var l in s.ProcessedLines.Where(l => ids.Contains(l.AssignmentChargesId))) l.AssignmentChargesId = null;

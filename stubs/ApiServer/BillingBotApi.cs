@@ -236,11 +236,16 @@ public static partial class BillingBotApi
             }
         });
 
-        // A credential test against the outside service's sample account.
-        api.MapPost("/Integrations/ValidateIntegration", (ValidateCredentialRequest r, SampleData sd) =>
+        // A credential test against the outside service's sample account; in Pax8's OAuth2 mode,
+        // against the authorisation code the tenant was granted (api/Tenants/UpdateAuthorizationCodePax8).
+        api.MapPost("/Integrations/ValidateIntegration", (ValidateCredentialRequest r, Store s, SampleData sd) =>
         {
             ValidateCredentialResponse reply;
-            lock (sd.Lock) reply = sd.Validate(r);
+            string? code;
+            lock (s.Lock) code = r.Authorization_Code_Pax8 ?? s.TenantOf(new UserData { TenantId = r.TenantId! })?.Authorization_Code_Pax8;
+            lock (sd.Lock)
+                reply = !(r.EnabledPax8OAuth2 && r.IntegrationCode == "pax8") ? sd.Validate(r)
+                    : sd.Pax8Codes.Contains(code ?? "") ? sd.Validate(new() { IntegrationCode = "pax8", ClientId = sd.Pax8.ClientId, ClientSecret = sd.Pax8.ClientSecret }) : new() { Error = true };
             if (!reply.Error) reply.LiveTokenId = Guid.NewGuid().ToString();
             return reply;
         });
@@ -257,6 +262,13 @@ public static partial class BillingBotApi
                 if (s.Integrations.Any(x => x.TenantId == t.Id && Is(x.CodeIntegration, i.CodeIntegration))) return Fail(409, $"Integration '{i.CodeIntegration}' already exists");
                 (i.Id, i.TenantId, i.Tenant, i.Companies, i.ConfiguredIntegration) = (Guid.NewGuid(), t.Id, null!, new List<CompaniesIntegration>(), true);
                 if (i.CodeIntegration == "ingram" && string.IsNullOrEmpty(i.CustomerNumberIngram)) i.CustomerNumberIngram = d.userData?.CustomerNumberIngramMicro!;
+                // Pax8 without keys (OAuth2): the tenant's granted authorisation code and the tokens Pax8 gives for it.
+                if (i.CodeIntegration == "pax8" && string.IsNullOrEmpty(i.ClientId))
+                {
+                    lock (sd.Lock) if (!sd.Pax8Codes.Contains(t.Authorization_Code_Pax8 ?? "")) return Fail(400, "Pax8: the tenant has not authorised access");
+                    (i.AuthorizationCode, i.AccessTokenOAuth2, i.RefreshTokenOAuth2, i.TimeExpirationTokenPax8OAuth2) =
+                        (t.Authorization_Code_Pax8!, SampleData.NewToken("pax8"), SampleData.NewToken("refresh"), DateTime.UtcNow.AddHours(1));
+                }
                 s.Integrations.Add(i);
                 return Results.Ok(new IntegrationResponseDto { Id = i.Id, CodeIntegration = i.CodeIntegration, NameIntegration = i.NameIntegration });
             }
@@ -320,7 +332,7 @@ public static partial class BillingBotApi
             {
                 var t = s.TenantOf(u);
                 if (t == null) return NoTenant;
-                var i = s.IntegrationOf(t.Id, u);
+                var i = s.SyncIntegrationOf(t.Id, u);
                 if (i == null) return Fail(404, "Integration not found");
                 foreach (var c in clients)
                 {
@@ -344,7 +356,7 @@ public static partial class BillingBotApi
             {
                 var t = s.TenantOf(u);
                 if (t == null) return NoTenant;
-                var i = s.IntegrationOf(t.Id, u);
+                var i = s.SyncIntegrationOf(t.Id, u);
                 if (i == null) return Fail(404, "Integration not found");
                 lock (sd.Lock)
                 {

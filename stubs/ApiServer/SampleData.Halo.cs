@@ -82,7 +82,8 @@ public partial class SampleData
         // The line's tax code, else the default one of the Halo item.
         var tax = Halo.TaxCodes.FirstOrDefault(t => t.id.ToString() == p.ItemTaxCode || t.id.ToString() == p.TaxCode || (t.code != null && t.code == p.TaxCode))
             ?? Halo.TaxCodes.FirstOrDefault(t => t.id == Halo.Items.FirstOrDefault(i => i.id == p.ProductIdHalo)?.taxcode);
-        var net = Math.Round(p.NetAmount != 0 ? p.NetAmount : p.QtyOrder * p.UnitPrice, 2);
+        // Billed at the line's price (its total price); the cost stays the unit cost.
+        var net = Math.Round(p.TotalPrice != 0 ? p.TotalPrice : p.QtyOrder * p.UnitPrice, 2);
         var taxAmount = Math.Round(net * (tax?.value ?? 0) / 100, 2);
         return new()
         {

@@ -23,15 +23,15 @@ public static class SignIn
     const string SessionCookie = "auth0_session";
     const int Lifetime = 3600;
 
-    record Grant(string RedirectUri, string Challenge, string Method, string Email, string Scope, string? Nonce, DateTime Expires);
+    record Grant(string RedirectUri, string Challenge, string Method, string Email, string[] Roles, string Scope, string? Nonce, DateTime Expires);
 
     public static void MapSignIn(this WebApplication app)
     {
         var key = RSA.Create(2048);
         var kid = Convert.ToHexString(SHA256.HashData(key.ExportRSAPublicKey()))[..16];
         var codes = new ConcurrentDictionary<string, Grant>();
-        var refreshTokens = new ConcurrentDictionary<string, (string Email, string Scope)>();
-        var sessions = new ConcurrentDictionary<string, string>();
+        var refreshTokens = new ConcurrentDictionary<string, (string Email, string[] Roles, string Scope)>();
+        var sessions = new ConcurrentDictionary<string, (string Email, string[] Roles)>();
         var store = app.Services.GetRequiredService<Store>();
         var g = app.MapGroup(PathBase);
 
@@ -59,24 +59,31 @@ public static class SignIn
 
         static string Sub(string email) => "auth0|" + Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(email.ToLowerInvariant())))[..24].ToLowerInvariant();
 
-        // Roles the pages ask for: "Tenant" once the email has a tenant in the store, else
-        // "NewTenant" (the same rule Pages/Index.razor.cs applies in memory).
-        string Role(string email)
+        // Roles the pages ask for: a sign-in gets "Tenant" once the email has a tenant in the
+        // store, else "NewTenant" (the same rule Pages/Index.razor.cs applies in memory). A token
+        // renewed in the same session keeps the session's roles and adds "Tenant" once the tenant
+        // exists (as CreateTenant does in memory).
+        string[] Roles(string email, string[]? session = null)
         {
-            lock (store.Lock) return store.TenantByEmail(email) != null ? "Tenant" : "NewTenant";
+            bool tenant;
+            lock (store.Lock) tenant = store.TenantByEmail(email) != null;
+            return session == null ? [tenant ? "Tenant" : "NewTenant"] : tenant ? [.. session.Union(["Tenant"])] : session;
         }
 
-        JsonObject Profile(string email) => new()
+        // One role as a string; several as a list, one role claim each (Program.cs).
+        static JsonNode RoleClaim(string[] roles) => roles.Length == 1 ? roles[0] : new JsonArray([.. roles.Select(r => (JsonNode?)r)]);
+
+        JsonObject Profile(string email, JsonNode role) => new()
         {
             ["sub"] = Sub(email), ["email"] = email, ["email_verified"] = true, ["name"] = email,
-            ["nickname"] = email.Split('@')[0], ["role"] = Role(email),
+            ["nickname"] = email.Split('@')[0], ["role"] = role,
         };
 
-        IResult Tokens(HttpContext c, string email, string scope, string? nonce)
+        IResult Tokens(HttpContext c, string email, string[] roles, string scope, string? nonce)
         {
             var iss = Issuer(c);
             var now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            var id = Profile(email);
+            var id = Profile(email, RoleClaim(roles));
             id["iss"] = iss; id["aud"] = ClientId; id["iat"] = now; id["exp"] = now + Lifetime;
             if (nonce != null) id["nonce"] = nonce;
             // The order is what Pages/Index.razor.cs reads by position: the email first, the
@@ -86,6 +93,7 @@ public static class SignIn
                 ["email"] = email, ["iss"] = iss, ["sub"] = Sub(email), ["aud"] = Audience, ["iat"] = now,
                 ["exp"] = now + Lifetime, ["scope"] = scope, ["azp"] = ClientId,
                 ["permissions"] = new JsonArray(scope.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(s => (JsonNode?)s).ToArray()),
+                ["role"] = RoleClaim(roles),
             };
             var reply = new JsonObject
             {
@@ -95,7 +103,7 @@ public static class SignIn
             if (scope.Split(' ').Contains("offline_access"))
             {
                 var rt = Base64Url.EncodeToString(RandomNumberGenerator.GetBytes(32));
-                refreshTokens[rt] = (email, scope);
+                refreshTokens[rt] = (email, roles, scope);
                 reply["refresh_token"] = rt;
             }
             c.Response.Headers.CacheControl = "no-store";
@@ -110,11 +118,11 @@ public static class SignIn
             Uri.TryCreate(uri, UriKind.Absolute, out var u) && (u.Scheme == "http" || u.Scheme == "https")
             && (u.IsLoopback || u.Authority == c.Request.Host.Value);
 
-        IResult SendCode(HttpContext c, IQueryCollection q, string email)
+        IResult SendCode(HttpContext c, IQueryCollection q, string email, string[] roles)
         {
             var code = Base64Url.EncodeToString(RandomNumberGenerator.GetBytes(32));
             codes[code] = new Grant(q["redirect_uri"]!, q["code_challenge"]!, q["code_challenge_method"].FirstOrDefault() ?? "plain",
-                email, q["scope"].FirstOrDefault() ?? "openid", q["nonce"].FirstOrDefault(), DateTime.UtcNow.AddMinutes(5));
+                email, roles, q["scope"].FirstOrDefault() ?? "openid", q["nonce"].FirstOrDefault(), DateTime.UtcNow.AddMinutes(5));
             return Back(q, $"code={Uri.EscapeDataString(code)}");
         }
 
@@ -162,8 +170,11 @@ public static class SignIn
             var q = c.Request.Query;
             if (CheckRequest(c, q) is { } refused) return refused;
             var prompt = q["prompt"].ToString();
-            if (prompt != "login" && c.Request.Cookies[SessionCookie] is { } sid && sessions.TryGetValue(sid, out var email))
-                return SendCode(c, q, email);
+            if (prompt != "login" && c.Request.Cookies[SessionCookie] is { } sid && sessions.TryGetValue(sid, out var session))
+            {
+                sessions[sid] = session with { Roles = Roles(session.Email, session.Roles) };
+                return SendCode(c, q, session.Email, sessions[sid].Roles);
+            }
             if (prompt == "none") return Back(q, "error=login_required");
             var hidden = string.Concat(q.Select(kv => $"<input type=\"hidden\" name=\"{WebUtility.HtmlEncode(kv.Key)}\" value=\"{WebUtility.HtmlEncode(kv.Value.ToString())}\">"));
             return Results.Content($"""
@@ -187,9 +198,9 @@ public static class SignIn
             var email = f["email"].ToString().Trim();
             if (email.Length < 3 || !email.Contains('@')) return Results.BadRequest("Enter an email address.");
             var sid = Base64Url.EncodeToString(RandomNumberGenerator.GetBytes(32));
-            sessions[sid] = email;
+            sessions[sid] = (email, Roles(email));
             c.Response.Cookies.Append(SessionCookie, sid, new CookieOptions { HttpOnly = true, SameSite = SameSiteMode.Lax, Path = PathBase });
-            return SendCode(c, q, email);
+            return SendCode(c, q, email, sessions[sid].Roles);
         }).DisableAntiforgery();
 
         g.MapPost("/oauth/token", async (HttpContext c) =>
@@ -200,14 +211,14 @@ public static class SignIn
             string Get(string k) => form.TryGetValue(k, out var v) ? v : "";
             if (Get("client_id") != ClientId) return Refuse("invalid_client", "Unknown client_id.");
             if (Get("grant_type") == "refresh_token")
-                return refreshTokens.TryGetValue(Get("refresh_token"), out var r) ? Tokens(c, r.Email, r.Scope, null) : Refuse("invalid_grant", "Unknown refresh token.");
+                return refreshTokens.TryGetValue(Get("refresh_token"), out var r) ? Tokens(c, r.Email, Roles(r.Email, r.Roles), r.Scope, null) : Refuse("invalid_grant", "Unknown refresh token.");
             if (Get("grant_type") != "authorization_code") return Refuse("unsupported_grant_type", "Use authorization_code or refresh_token.");
             if (!codes.TryRemove(Get("code"), out var grant) || grant.Expires < DateTime.UtcNow) return Refuse("invalid_grant", "Unknown or expired code.");
             if (grant.RedirectUri != Get("redirect_uri")) return Refuse("invalid_grant", "redirect_uri does not match.");
             var verifier = Get("code_verifier");
             var check = grant.Method == "S256" ? Base64Url.EncodeToString(SHA256.HashData(Encoding.ASCII.GetBytes(verifier))) : verifier;
             if (verifier.Length == 0 || check != grant.Challenge) return Refuse("invalid_grant", "PKCE verification failed.");
-            return Tokens(c, grant.Email, grant.Scope, grant.Nonce);
+            return Tokens(c, grant.Email, grant.Roles, grant.Scope, grant.Nonce);
         }).DisableAntiforgery();
 
         g.MapGet("/userinfo", (HttpContext c) =>
@@ -215,7 +226,7 @@ public static class SignIn
             var auth = c.Request.Headers.Authorization.ToString();
             var claims = auth.StartsWith("Bearer ") ? ReadJwt(auth[7..]) : null;
             if (claims?["email"]?.GetValue<string>() is not { } email) return Results.Unauthorized();
-            return Results.Json(Profile(email));
+            return Results.Json(Profile(email, claims["role"]!.DeepClone()));
         });
 
         // Ends the session and clears the client's stored sign-in, then goes back to the client

@@ -36,6 +36,23 @@ public partial class Store
         var dropZero = integ?.DropZeroDollarLines == true && l.TotalPrice == 0;
         l.ExcludeLine = p?.ExcludedProduct == true || dropZero;
         l.ResultLine = dropZero || p?.ExcludedProduct == true ? "Excluded" : "Including";
+        foreach (var a in ChargesFor(l.TenantId, l.IntegrationId, l.IntegrationName, l.SourceCompanyId, l.SourceProductId)) Apply(a, l);
+    }
+
+    /// <summary>The tenant's standing charge mappings (assignment charges) that fit a line coming in.</summary>
+    public List<AssignmentCharge> ChargesFor(Guid tenantId, Guid integrationId, string? integrationName, string? sourceCompanyId, string? sourceProductId) =>
+        AssignmentCharges.Where(a => a.TenantId == tenantId && (a.IntegrationId == integrationId || a.Integration == integrationName) && a.SourceCompanyId == sourceCompanyId
+            && (a.TypeAssignment is "ChangeCompany" or "ExcludeCompany" || a.SourceProductId == sourceProductId)).ToList();
+
+    /// <summary>A mapping made on ready to invoice, applied again as the page applied it: another company, or the line or company excluded.</summary>
+    void Apply(AssignmentCharge a, ProcessedLine l)
+    {
+        l.AssignmentChargesId = a.Id;
+        if (a.TypeAssignment is "ExcludeLine") (l.ExcludeLine, l.ResultLine) = (true, "Excluded");
+        else if (a.TypeAssignment is "ExcludeCompany") l.ExcludeCompany = true;
+        else if (Companies.FirstOrDefault(c => c.Id == a.CompanyId) is { } c)
+            (l.CompanyId, l.HaloCompanyId, l.HaloCompanyName, l.SourceCompanyId, l.SourceCompanyName, l.ExcludeCompany) =
+                (c.Id, c.HaloCompanyId, c.HaloCompanyName, c.IntegrationCompanyId, c.IntegrationCompanyName, c.ExcludeFromInvoice);
     }
 
     /// <summary>
@@ -73,7 +90,7 @@ public partial class Store
                 {
                     SourceCompanyId = g.Key.SourceCompanyId, SourceCompanyName = g.Key.SourceCompanyName, CompanyId = c?.Id,
                     HaloCompanyId = c?.HaloCompanyId ?? 0, HaloCompanyName = c?.HaloCompanyName!, InvoiceIdAssing = c?.WorkingInvoice!,
-                    CountCompany = g.Count(), WithoutHalo = c == null ? "X" : "", ExcludeFromInvoice = c?.ExcludeFromInvoice ?? false,
+                    CountCompany = g.Count(), WithoutHalo = c == null ? "U" : c.ExcludeFromInvoice ? "X" : "", ExcludeFromInvoice = c?.ExcludeFromInvoice ?? false,
                 };
             }).ToList(),
         };
@@ -100,6 +117,8 @@ public partial class Store
                 var mapped = p != null && p.IdHalo > 0;
                 (l.ProductIdHalo, l.NameHalo, l.DescriptionHalo, l.SkuHalo) = mapped ? (p!.IdHalo, p.NameHalo!, p.DescriptionHalo!, p.SkuHalo!) : (0, null!, null!, null!);
                 l.ExcludeLine = !mapped || p!.ExcludedProduct;
+                if (ChargesFor(tenantId, integ.Id, "IngramMicro", o.SourceCompanyName, l.IngramPartNumber).FirstOrDefault(a => a.TypeAssignment == "ExcludeLine") is { } a)
+                    (l.ExcludeLine, l.AssignmentChargesId) = (true, a.Id);
             }
             OrdersIngramMicro.Add(o);
         }
@@ -115,7 +134,7 @@ public partial class Store
             LinesSumary = list.GroupBy(o => o.SourceCompanyName).Select(g => g.First()).Select(o => new OrderSumary
             {
                 SourceCompanyName = o.SourceCompanyName, CompanyId = o.CompanyId, HaloCompanyId = o.HaloCompanyId, HaloCompanyName = o.HaloCompanyName,
-                CountCompany = list.Count(x => x.SourceCompanyName == o.SourceCompanyName), WithoutHalo = o.CompanyId == null ? "X" : "",
+                CountCompany = list.Count(x => x.SourceCompanyName == o.SourceCompanyName), WithoutHalo = o.CompanyId == null ? "U" : o.ExcludeCompany ? "X" : "",
                 InvoiceIdAssing = (o.CompanyId is { } id ? Companies.FirstOrDefault(c => c.Id == id)?.WorkingInvoice : null)!,
                 ExcludeFromInvoice = o.ExcludeCompany,
             }).ToList(),

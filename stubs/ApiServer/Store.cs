@@ -48,6 +48,10 @@ public partial class Store
         Guid.TryParse(u.IntegrationId, out var id) && Integrations.FirstOrDefault(i => i.Id == id && i.TenantId == tenantId) is { } byId ? byId
         : Integrations.FirstOrDefault(i => i.TenantId == tenantId && i.CodeIntegration == u.CodeIntegration);
 
+    /// <summary>The integration a sync step runs for; a step that names none (the setup wizard's) runs for the tenant's Pax8 integration.</summary>
+    public Integration? SyncIntegrationOf(Guid tenantId, UserData u) => IntegrationOf(tenantId, u)
+        ?? (string.IsNullOrEmpty(u.IntegrationId) && string.IsNullOrEmpty(u.CodeIntegration) ? Integrations.FirstOrDefault(i => i.TenantId == tenantId && i.CodeIntegration == "pax8") : null);
+
     /// <summary>
     /// Billing stand-in, for tests only (in process, through the host's services): marks the
     /// tenant given by email or id as paid, with a Paddle customer and subscription id and the

@@ -24,7 +24,8 @@ public class ChargeMappingsTests : ServerPageTest
         AssignmentCharge Charge(string type, string? product) => new()
         {
             Id = Guid.NewGuid(), TenantId = Guid.Parse(user.TenantId), Integration = "twilio", IntegrationId = line.IntegrationId,
-            SourceCompanyId = line.SourceCompanyId, SourceCompanyName = line.SourceCompanyName, SourceProductName = product, TypeAssignment = type,
+            SourceCompanyId = line.SourceCompanyId, SourceCompanyName = line.SourceCompanyName, SourceProductName = product,
+            SourceProductId = product == null ? null : line.SourceProductId, TypeAssignment = type,
         };
         var (used, other) = (Charge("ExcludeLine", line.SourceProductName), Charge("ExcludeCompany", null));
         foreach (var a in new[] { used, other }) await http.PostAsJsonAsync("api/AssignmentCharges/CreateAssignmentCharge", a);
@@ -49,17 +50,21 @@ public class ChargeMappingsTests : ServerPageTest
     }
 
     [Fact]
-    public async Task A_charge_already_deleted_elsewhere_is_reported_and_stays_listed_until_reload()
+    public async Task A_mapping_applies_to_each_import_of_its_lines_until_it_is_deleted()
     {
-        var (user, used, _) = await TenantWithCharges("cm-gone@example.com");
+        var (user, used, other) = await TenantWithCharges("cm-import@example.com");
+        lock (Server.Store.Lock) Server.Store.AssignmentCharges.Remove(Server.Store.AssignmentCharges.Single(a => a.Id == other.Id));
+        var import = new UserData { PrimaryUserEmail = "cm-import@example.com", CodeIntegration = "twilio", ProcessPeriod = "2026-12" };
+        ProcessedLine Line() => Server.Store.ProcessedLines.Single(l => l.SourceCompanyId == used.SourceCompanyId && l.SourceProductId == used.SourceProductId);
+        await Server.CreateClient().PostAsJsonAsync("api/ProcessedLines/UpdateProcessedInvoiceLinesTenant", import);
+        Assert.True(Line().ExcludeLine);
+
         var page = RenderComponent<AssignmentChargesView>(p => p.AddCascadingValue(user));
-        page.WaitForAssertion(() => Assert.Equal(2, page.FindAll("tr.e-row").Count), Wait);
-        lock (Server.Store.Lock) Server.Store.AssignmentCharges.RemoveAll(a => a.Id == used.Id);
-
-        page.FindAll("tr.e-row").Single(r => r.TextContent.Contains("ExcludeLine")).QuerySelector("button[title='Delete Assignment']")!.Click();
-
-        Assert.True(SpinWait.SpinUntil(() => Alerts().Any(a => a.Contains("Assignment charge not found")), Wait));
-        Assert.Equal(2, page.FindAll("tr.e-row").Count);
+        page.WaitForAssertion(() => Assert.Single(page.FindAll("tr.e-row")), Wait);
+        page.Find("button[title='Delete Assignment']").Click();
+        page.WaitForAssertion(() => Assert.Empty(Server.Store.AssignmentCharges), Wait);
+        await Server.CreateClient().PostAsJsonAsync("api/ProcessedLines/UpdateProcessedInvoiceLinesTenant", import);
+        Assert.False(Line().ExcludeLine);
     }
 
     [Fact]

@@ -88,10 +88,12 @@ public class ClientManagementTests : TenantPageTest
     }
 
     [Fact]
-    public async Task Refreshing_before_choosing_an_integration_is_refused_and_an_unassigned_row_has_nothing_to_delete()
+    public async Task Refreshing_before_choosing_an_integration_without_Pax8_is_refused_and_an_unassigned_row_has_nothing_to_delete()
     {
         var user = await Tenant("mistake@example.com");
         var page = Open(user);
+        page.WaitForAssertion(() => Assert.Equal(2, page.FindAll("select option[value]").Count(o => o.GetAttribute("value") != "")), TimeSpan.FromSeconds(10));
+        lock (Server.Store.Lock) Server.Store.Integrations.RemoveAll(i => i.CodeIntegration == "pax8");
         page.WaitForElement("button:contains('Refresh Clients')").Click();
         page.WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("Integration not found")));
 

@@ -52,9 +52,11 @@ public class ProductManagementTests : TenantPageTest
     }
 
     [Fact]
-    public async Task Importing_before_choosing_an_integration_is_refused()
+    public async Task Importing_before_choosing_an_integration_without_Pax8_is_refused()
     {
-        var page = Open(await Tenant("noint@example.com"));
+        var user = await Tenant("noint@example.com");
+        lock (Server.Store.Lock) Server.Store.Integrations.RemoveAll(i => i.CodeIntegration == "pax8");
+        var page = Open(user);
         page.WaitForElement("button:contains('Import and Map Products')").Click();
         page.WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("Integration not found")));
         Assert.Empty(Server.Store.Products);

@@ -109,6 +109,7 @@ namespace BillingBotWasm.Client.Shared
                 $"<li class=\"sidebar-item nav-link\" {ScopeId}><span class=\"e-icons e-restart-at-1\" style=\"color: #50a5d6\" {ScopeId}></span>\n" +
                 $"<span class=\"e-text\" title=\"Charge Mappings\" style=\"color: #ffffff\" {ScopeId}>Charge Mappings</span></li>");
             AddNavLink(builder, 19, "/ingrammicroview", MenuItemMarkup("e-web-layout", "Ingram Micro"));
+            AddNavLink(builder, 23, "/IntegrationsCSV", MenuItemMarkup("e-export-csv", "Imports CSV"));
             AddNavLink(builder, 20, "/readytoinvoice", MenuItemMarkup("e-changes-accept", "Ready To Invoice"));
 
             builder.CloseElement();

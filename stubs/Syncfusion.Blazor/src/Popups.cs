@@ -71,12 +71,14 @@ namespace Syncfusion.Blazor.Popups
             b.AddComponentParameter(3, "ChildContent", ChildContent);
             b.CloseComponent();
             if (!Visible) return;
-            if (IsModal) { b.OpenElement(4, "div"); b.AddAttribute(5, "class", "e-dlg-overlay"); b.CloseElement(); }
+            // Above the page (its spinner containers and grids), so a click reaches the dialog and all it holds.
+            if (IsModal) { b.OpenElement(4, "div"); b.AddAttribute(5, "class", "e-dlg-overlay"); b.AddAttribute(33, "style", "position:fixed;inset:0;z-index:999;background:rgba(0,0,0,.4)"); b.CloseElement(); }
             b.OpenElement(6, "div");
             b.AddAttribute(7, "class", ("e-dialog " + CssClass).Trim());
             b.AddAttribute(8, "role", "dialog");
             if (ID != null) b.AddAttribute(9, "id", ID);
-            if (Width != null) b.AddAttribute(10, "style", "width:" + Width);
+            b.AddAttribute(10, "style", "position:fixed;top:5vh;left:0;right:0;margin:0 auto;max-width:95vw;max-height:90vh;overflow:auto;z-index:1000;"
+                + "background:#fff;border:1px solid #888;padding:8px;width:" + (Width ?? "fit-content"));
             b.OpenElement(11, "div");
             b.AddAttribute(12, "class", "e-dlg-header");
             if (HeaderTemplate != null) b.AddContent(13, HeaderTemplate); else b.AddContent(14, Header);

@@ -51,13 +51,20 @@ namespace Syncfusion.Blazor.Grids
             return k != null && a != null && b != null && Equals(Util.Get(a, k), Util.Get(b, k));
         }
 
-        private bool IsSelected(TValue row) => selected.Any(s => Same(s, row));
+        /// <summary>A row is selected by its place (the row itself), not by its key: two rows may share a key.</summary>
+        private bool IsSelected(TValue row) => selected.Any(s => ReferenceEquals(s, row));
 
         protected override void OnParametersSet()
         {
-            // Keep the selection of rows that are still in the data.
+            // Keep the selection of rows that are still in the data: the same row, else (new data) a row with its key not kept yet.
             var data = DataSource?.ToList() ?? new List<TValue>();
-            var keep = data.Where(IsSelected).ToList();
+            var keep = new List<TValue>();
+            foreach (var s in selected)
+            {
+                var i = data.FindIndex(r => ReferenceEquals(r, s));
+                if (i < 0) i = data.FindIndex(r => Same(r, s) && !keep.Any(k => ReferenceEquals(k, r)));
+                if (i >= 0) keep.Add(data[i]);
+            }
             selected.Clear();
             selected.AddRange(keep);
         }
@@ -149,10 +156,10 @@ namespace Syncfusion.Blazor.Grids
         private async Task RowClicked(TValue row)
         {
             var ev = Events;
-            int index = CurrentViewData.FindIndex(r => Same(r, row));
+            int index = CurrentViewData.FindIndex(r => ReferenceEquals(r, row));
             if (IsSelected(row))
             {
-                selected.RemoveAll(s => Same(s, row));
+                selected.RemoveAll(s => ReferenceEquals(s, row));
                 if (ev != null) await ev.RowDeselected.InvokeAsync(new RowDeselectEventArgs<TValue> { Data = row, RowIndex = index, IsInteracted = true });
                 return;
             }

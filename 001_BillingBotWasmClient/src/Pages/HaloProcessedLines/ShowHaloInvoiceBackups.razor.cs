@@ -179,11 +179,10 @@ namespace BillingBotWasm.Client.Pages.HaloProcessedLines
             GridLinesVisible = false;
             enableVirtualization = true;
             await Task.Delay(1);
-            HaloInvoiceBackups haloInvoiceBackups = new HaloInvoiceBackups();
-            // Uses the grid's current selection rather than the event's row. On deselect with
-            // Single selection this list can be empty, and indexing [0] then throws.
-            haloInvoiceBackups = (await GridSumary.GetSelectedRecordsAsync())[0];
-            GridData = haloInvoiceBackups.Lines!;
+            // Uses the grid's current selection rather than the event's row; with no row
+            // selected (a deselect) the lines grid shows nothing.
+            var haloInvoiceBackups = (await GridSumary.GetSelectedRecordsAsync()).FirstOrDefault();
+            GridData = haloInvoiceBackups?.Lines ?? new List<HaloInvoiceBackupLines>();
 
             GridLinesVisible = true;
             // AllowPaging is bound to enableVirtualization, so paging is turned off for the

@@ -507,7 +507,9 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
             var Source = IntegrationsCSVProcess.FirstOrDefault(item => item.Id.ToString() == value);
             if (Source != null)
             {
-                valueIntegration = Source.Id.ToString();
+                valueIntegrationCSV = Source.Id.ToString();
+                userData.IntegrationCSVId = valueIntegrationCSV;
+                userData.FilterCSV = true;
                 loading = true;
                 await LoadProcessedLines();
                 await SelectRecordNotMatched();

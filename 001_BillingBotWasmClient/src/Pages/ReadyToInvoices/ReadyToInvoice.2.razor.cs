@@ -352,7 +352,7 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
                 // cached lists.
                 if (HaloItems == null) { await LoadHaloProducts();}
 
-                if (HaloTaxCodes == null) { await LoadHaloTaxCodes(); }
+                if (HaloTaxCodes == null || HaloTaxCodes.Count == 0) { await LoadHaloTaxCodes(); }
 
                 EditInvoiceLineVisible = true;
             }
