@@ -78,6 +78,49 @@ public class IntegrationsTests : PaidTenantTest
     }
 
     [Fact]
+    public async Task Pax8_is_added_with_the_authorisation_its_tab_grants()
+    {
+        var page = await OpenPage("p8@example.com");
+
+        Click(page, "Add", 1);
+        JSInterop.VerifyInvoke("openNewTab");
+        Press(page, "Test Connection");
+        page.WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("!Error. Invalid Data")), TimeSpan.FromSeconds(10));
+
+        await AuthorisePax8(Server.Store.Tenants.Single().Id.ToString());
+        Press(page, "Test Connection");
+        page.WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("test successful!")), TimeSpan.FromSeconds(10));
+        Press(page, "Save Settings");
+
+        page.WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("Settings have been updated.")), TimeSpan.FromSeconds(10));
+        var pax8 = Assert.Single(Server.Store.Integrations);
+        Assert.Equal(Server.Store.Tenants.Single().Authorization_Code_Pax8, pax8.AuthorizationCode);
+        Assert.StartsWith("refresh.", pax8.RefreshTokenOAuth2);
+        Click(page, "Add", 1);
+        page.WaitForAssertion(() => Assert.Contains("Integration has already been configured!", Alerts().Last()), TimeSpan.FromSeconds(10));
+    }
+
+    [Fact]
+    public async Task Ingram_Micro_is_not_saved_without_its_customer_number_which_stays_editable()
+    {
+        var page = await OpenPage("ingram@example.com");
+        var ingram = Server.Sample.IngramMicro;
+
+        Click(page, "Add", 3);
+        Type(page, "Client ID", ingram.ClientId);
+        Type(page, "Client Secret", ingram.ClientSecret);
+        Press(page, "Test Connection");
+        page.WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("test successful!")), TimeSpan.FromSeconds(10));
+        Press(page, "Save Settings");
+        page.WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("Customer number is necessary!!")), TimeSpan.FromSeconds(10));
+
+        Assert.False(page.Find("input[placeholder='Customer Number']").HasAttribute("disabled"));
+        Type(page, "Customer Number", ingram.CustomerNumber);
+        Press(page, "Save Settings");
+        page.WaitForAssertion(() => Assert.Equal(ingram.CustomerNumber, Assert.Single(Server.Store.Integrations).CustomerNumberIngram), TimeSpan.FromSeconds(10));
+    }
+
+    [Fact]
     public async Task Commands_on_the_wrong_kind_of_row_are_refused()
     {
         var page = await OpenPage("rows@example.com");

@@ -1,4 +1,5 @@
 using BillingBotWasm.Client.Pages.HaloProcessedLines;
+using BillingBotWasm.Client.Pages.IngramMicro;
 using Bunit;
 using Xunit;
 
@@ -58,5 +59,34 @@ public class InvoiceHistoryTests : PaidIngramTenantTest
         Assert.Equal(lines, HaloLines(invoiceId));
         Assert.Single(Server.Store.HaloProcessedLines);
         Assert.DoesNotContain(Alerts(), a => a.Contains("restored"));
+    }
+
+    [Fact]
+    public async Task Each_backup_of_an_invoice_shows_its_own_lines_and_none_once_deselected()
+    {
+        await PaidTenantWithIngram("hist3@example.com");
+        var ingram = OrdersWithHarborviewMapped(automapInvoice: true);
+        QueueAndSend(ingram, "LW14-16-512");
+        ingram = Open<IngramMicroView>();
+        Click(ingram, "button.e-item", "Import Orders");
+        Until(ingram, () => Assert.Contains("Harborview Dental Group", ingram.Find("#GridSummary").TextContent));
+        ingram.FindAll("label.e-checkbox").First(l => l.TextContent.Contains("Summary View")).QuerySelector("input")!.Change(false);
+        Click(ingram, "#GridOrdenIngram tbody tr", "Harborview");
+        lock (Server.Store.Lock) (Line("LW-DOCK-USBC").ExcludeLine, Line("LW-DOCK-USBC").ProductIdHalo) = (false, 104); // a second line with a Halo item
+        QueueAndSend(ingram, "LW-DOCK-USBC");
+        var invoiceId = Line("LW14-16-512").HaloInvoiceId;
+        Assert.Equal(invoiceId, Line("LW-DOCK-USBC").HaloInvoiceId);
+
+        var page = Open<HaloProcessedInvoiceView>();
+        Command(page, "#GridSummary", invoiceId.ToString(), "Show Backups");
+        var backups = () => page.FindAll(".e-dialog #GridSummary tbody tr");
+        Until(page, () => Assert.Equal(2, backups().Count));
+        backups()[1].Click(); // the state after the first line was sent
+        Until(page, () => Assert.Contains("LW14-16-512", page.Find(".e-dialog #GridHaloProcessedLines").TextContent));
+        backups()[1].Click();
+        Until(page, () => Assert.Contains("No records to display", page.Find(".e-dialog #GridHaloProcessedLines").TextContent));
+        backups()[0].Click();
+        Until(page, () => Assert.DoesNotContain("LW14-16-512", page.Find(".e-dialog #GridHaloProcessedLines").TextContent));
+        Assert.Single(page.FindAll(".e-dialog #GridSummary tr[aria-selected=true]"));
     }
 }

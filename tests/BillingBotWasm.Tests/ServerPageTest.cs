@@ -2,7 +2,11 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using AngleSharp.Dom;
 using ApiServer;
+using BillingBotWasm.Client;
 using BillingBotWasm.Client.Helpers;
+using BillingBotWasm.Client.Infrastructure;
+using BillingBotWasm.Client.Pages.Pax8;
+using BillingBotWasm.Client.Pages.SetupWizard;
 using BillingBotWasm.Client.Repositories;
 using BillingBotWasm.Shared.DTOs.Integrations;
 using BillingBotWasm.Shared.DTOs.Tenant;
@@ -12,6 +16,8 @@ using Blazored.LocalStorage;
 using Bunit;
 using Bunit.TestDoubles;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Authorization;
+using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -55,22 +61,34 @@ public sealed class ApiServerHost : WebApplicationFactory<Program>
     }
 
     /// <summary>Signs in through the sign-in stand-in (code flow) and gives the access token.</summary>
-    public async Task<string> AccessTokenFor(string email)
+    public async Task<string> AccessTokenFor(string email) => (await SignInThenRenew(email, null)).GetProperty("access_token").GetString()!;
+
+    /// <summary>
+    /// Signs in on the sign-in stand-in's page (code flow); with <paramref name="meanwhile"/>, runs it in
+    /// that session and then renews the tokens silently as the client does on load. Gives the last tokens.
+    /// </summary>
+    public async Task<JsonElement> SignInThenRenew(string email, Func<Task>? meanwhile)
     {
         var client = CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
         const string redirect = "http://localhost/authentication/login-callback";
-        var grant = await client.PostAsync("auth0/authorize", new FormUrlEncodedContent(new Dictionary<string, string>
+        var request = new Dictionary<string, string>
         {
             ["client_id"] = SignIn.ClientId, ["redirect_uri"] = redirect, ["response_type"] = "code", ["scope"] = "openid profile",
-            ["code_challenge"] = "verifier-verifier-verifier-verifier-verifier", ["code_challenge_method"] = "plain", ["email"] = email,
-        }));
+            ["code_challenge"] = "verifier-verifier-verifier-verifier-verifier", ["code_challenge_method"] = "plain",
+        };
+        var grant = await client.PostAsync("auth0/authorize", new FormUrlEncodedContent(new Dictionary<string, string>(request) { ["email"] = email }));
+        if (meanwhile != null)
+        {
+            await meanwhile();
+            grant = await client.GetAsync(Microsoft.AspNetCore.WebUtilities.QueryHelpers.AddQueryString("auth0/authorize", new Dictionary<string, string?>(request!) { ["prompt"] = "none" }));
+        }
         var code = Microsoft.AspNetCore.WebUtilities.QueryHelpers.ParseQuery(grant.Headers.Location!.Query)["code"].ToString();
         var token = await client.PostAsync("auth0/oauth/token", new FormUrlEncodedContent(new Dictionary<string, string>
         {
             ["grant_type"] = "authorization_code", ["code"] = code, ["redirect_uri"] = redirect, ["client_id"] = SignIn.ClientId,
             ["code_verifier"] = "verifier-verifier-verifier-verifier-verifier",
         }));
-        return (await token.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("access_token").GetString()!;
+        return await token.Content.ReadFromJsonAsync<JsonElement>();
     }
 }
 
@@ -119,6 +137,50 @@ public abstract class ServerPageTest : TestContext
         Auth.SetAuthorized(email);
         Auth.SetClaims(new System.Security.Claims.Claim("sub", "auth0|" + email));
         Auth.SetRoles(roles);
+    }
+
+    /// <summary>
+    /// Signs in as the client does through the sign-in stand-in: its page, then <paramref name="meanwhile"/>
+    /// in that session and a silent renewal; the user's roles are those of the renewed id token as the
+    /// client's principal factory reads them.
+    /// </summary>
+    protected async Task SignInThenRenew(string email, Func<Task> meanwhile)
+    {
+        var tokens = await Server.SignInThenRenew(email, meanwhile);
+        Services.AddSingleton<IAccessTokenProvider>(new StandInTokenProvider(tokens.GetProperty("access_token").GetString()!));
+        var idToken = System.Buffers.Text.Base64Url.DecodeFromChars(tokens.GetProperty("id_token").GetString()!.Split('.')[1]);
+        var account = new RemoteUserAccount { AdditionalProperties = JsonSerializer.Deserialize<Dictionary<string, object>>(idToken)! };
+        var user = await new RolesClaimsPrincipalFactory(null!).CreateUserAsync(account, new RemoteAuthenticationUserOptions { RoleClaim = "role" });
+        Auth.SetAuthorized(email);
+        Auth.SetClaims(new System.Security.Claims.Claim("sub", "auth0|" + email));
+        Auth.SetRoles([.. user.FindAll("role").Select(c => c.Value)]);
+    }
+
+    /// <summary>What the program's router shows at <paramref name="uri"/>: the page, once its [Authorize] roles are met.</summary>
+    protected IRenderedComponent<Router> Route(string uri, UserData user)
+    {
+        Services.GetRequiredService<NavigationManager>().NavigateTo(uri);
+        return RenderComponent<Router>(p => p.AddCascadingValue(user).Add(r => r.AppAssembly, typeof(App).Assembly)
+            .Add(r => r.Found, data => b => { b.OpenComponent<AuthorizeRouteView>(0); b.AddAttribute(1, "RouteData", data); b.CloseComponent(); })
+            .Add(r => r.NotFound, b => b.AddContent(0, "Not found")));
+    }
+
+    /// <summary>Pax8's authorisation in the tab the integrations page opens: Pax8Oauth2 sends the browser to Pax8, Pax8 back to LoginCallBack with a code.</summary>
+    protected async Task AuthorisePax8(string tenantId)
+    {
+        var nav = Services.GetRequiredService<NavigationManager>();
+        RenderComponent<Pax8Oauth2>().WaitForAssertion(() => Assert.Contains("/pax8/authorize?", nav.Uri), TimeSpan.FromSeconds(10));
+        var grant = await Server.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false }).GetAsync(new Uri(nav.Uri).PathAndQuery);
+        CallBack(grant.Headers.Location!.ToString(), tenantId);
+    }
+
+    /// <summary>LoginCallBack as Pax8 sends the browser back to it, the tenant id parked in local storage.</summary>
+    protected void CallBack(string uri, string tenantId)
+    {
+        JSInterop.Setup<string>("localStorage.getItem", "temporary123").SetResult(tenantId);
+        Services.GetRequiredService<NavigationManager>().NavigateTo(uri);
+        RenderComponent<LoginCallBack>(p => p.AddCascadingValue(new UserData()))
+            .WaitForAssertion(() => JSInterop.VerifyInvoke("closeCurrentTab"), TimeSpan.FromSeconds(10));
     }
 
     /// <summary>The input of the label that reads so; a value changed as the browser does; the option of a select picked by its text.</summary>

@@ -52,6 +52,7 @@ public class SettingsTests : ServerPageTest
         Assert.Equal("Tax Exempt", Chosen(page, 2));
         await Pick(page, 0, "Services Income");
         await Pick(page, 1, "Software Subscriptions");
+        await Pick(page, 2, "Sales Tax 8.25%");
         await Pick(page, 3, "Fabrikam Endpoint Protection");
         await Set(Box(page, "Collapse Azure Lines"), true);
         await Set(Box(page, "Latest Invoices"), true);
@@ -60,7 +61,8 @@ public class SettingsTests : ServerPageTest
         await Save(page);
 
         var t = Server.Store.TenantByEmail(Email)!;
-        Assert.Equal(("80", "82", "2", "102"), (t.DefaultAccountsCode, t.DefaultExpenseCode, t.DefaultTaxCode, t.DefaultItemCode));
+        Assert.Equal(("80", "82", "1", "102"), (t.DefaultAccountsCode, t.DefaultExpenseCode, t.DefaultTaxCode, t.DefaultItemCode));
+        Assert.Equal(("Services Income", "Software Subscriptions", "Sales Tax 8.25%"), (t.DefaultIncomeAccountsName, t.DefaultExpenseAccountsName, t.DefaultTaxAccountsName));
         Assert.True(t.CollapseAzureLines && t.AssignLastInvoice && !t.AssignNewInvoice && t.CreateProductAutomatically);
 
         page = Reopen(new UserData { TenantId = t.Id.ToString(), PrimaryUserEmail = Email, BaseUrlHalo = t.BaseUrl_Halo });

@@ -25,15 +25,6 @@ public class SetupPax8Tests : ServerPageTest
 
     Integration Pax8Of(Guid tenant) => Server.Store.Integrations.Single(i => i.TenantId == tenant && i.CodeIntegration == "pax8");
 
-    /// <summary>LoginCallBack as Pax8 sends the browser back to it, the tenant id parked in local storage.</summary>
-    void CallBack(string uri, Guid tenant)
-    {
-        JSInterop.Setup<string>("localStorage.getItem", "temporary123").SetResult(tenant.ToString());
-        Services.GetRequiredService<NavigationManager>().NavigateTo(uri);
-        RenderComponent<LoginCallBack>(p => p.AddCascadingValue(new UserData()))
-            .WaitForAssertion(() => JSInterop.VerifyInvoke("closeCurrentTab"), TimeSpan.FromSeconds(10));
-    }
-
     IRenderedComponent<UpdatePax8Oauth2> CompleteMigration(Guid tenant)
     {
         var page = RenderComponent<UpdatePax8Oauth2>(p => p.AddCascadingValue(new UserData { TenantId = tenant.ToString(), CodeIntegration = "pax8" }));
@@ -48,9 +39,7 @@ public class SetupPax8Tests : ServerPageTest
         await SignInAs("oauth@example.com", "Tenant");
         var nav = Services.GetRequiredService<NavigationManager>();
 
-        RenderComponent<Pax8Oauth2>().WaitForAssertion(() => Assert.Contains("/pax8/authorize?", nav.Uri), TimeSpan.FromSeconds(10));
-        var grant = await Server.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false }).GetAsync(new Uri(nav.Uri).PathAndQuery);
-        CallBack(grant.Headers.Location!.ToString(), tenant);
+        await AuthorisePax8(tenant.ToString());
         var code = Pax8Of(tenant).AuthorizationCode;
         Assert.StartsWith("pax8code.", code);
 
@@ -68,7 +57,7 @@ public class SetupPax8Tests : ServerPageTest
         await SignInAs("typo@example.com", "Tenant");
 
         CompleteMigration(tenant).WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("tokenpax8OAuth2 400")), TimeSpan.FromSeconds(10));
-        CallBack("http://localhost/logincallback?code=pax8code.typo&state=billingbot", tenant);
+        CallBack("http://localhost/logincallback?code=pax8code.typo&state=billingbot", tenant.ToString());
         CompleteMigration(tenant).WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("tokenpax8OAuth2 401")), TimeSpan.FromSeconds(10));
 
         Assert.Null(Pax8Of(tenant).AccessTokenOAuth2);
@@ -76,13 +65,13 @@ public class SetupPax8Tests : ServerPageTest
     }
 
     [Fact]
-    public async Task Setup_syncs_clients_products_and_the_charges_of_the_period_being_processed()
+    public async Task Setup_opened_in_the_sign_in_session_that_made_the_tenant_syncs_its_Pax8_clients_products_and_charges()
     {
-        var tenant = await Pax8Tenant(Server, "setup@example.com");
-        await SignInAs("setup@example.com", "NewTenant");
-        var user = new UserData { PrimaryUserEmail = "setup@example.com", CodeIntegration = "pax8" };
+        var tenant = Guid.Empty;
+        await SignInThenRenew("setup@example.com", async () => tenant = await Pax8Tenant(Server, "setup@example.com"));
+        var user = new UserData { PrimaryUserEmail = "setup@example.com" };
 
-        var page = RenderComponent<Setup>(p => p.AddCascadingValue(user));
+        var page = Route("/Setup", user);
         page.WaitForAssertion(() => Assert.Contains("Finish Setup", page.Markup), TimeSpan.FromSeconds(15));
 
         // Up to the 6th the previous month is still being processed.
