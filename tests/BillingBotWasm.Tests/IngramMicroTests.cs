@@ -88,6 +88,8 @@ public class IngramMicroTests : PaidIngramTenantTest
     {
         await PaidTenantWithIngram("im@example.com");
         var page = OrdersWithHarborviewMapped();
+        // A customer with no Halo client wears the red unmatched badge.
+        Assert.NotNull(page.FindAll("#GridSummary tbody tr").First(r => !r.TextContent.Contains("Harborview")).QuerySelector("span.tw-bg-red-100"));
         // The orders grid's CSV export gives the orders shown.
         page.Find("#GridOrdenIngram_csvexport").Click();
         Until(page, () => Assert.Single(JSInterop.Invocations["saveAsFile"]));

@@ -97,6 +97,7 @@ public class ReadyToInvoiceTests : ServerPageTest
         Assert.Equal(2, summary.Count);
         Assert.Contains(summary, s => s.Contains("Harborview Dental - Front Desk") && s.Contains('2'));
         Assert.Contains(summary, s => s.Contains("Cedar Ridge Logistics - Dispatch") && s.Contains('1'));
+        Assert.Equal(2, page.FindAll("#GridSummary tr.e-row span.tw-bg-red-100").Count); // neither has a Halo client yet
     }
 
     [Fact]
@@ -146,6 +147,14 @@ public class ReadyToInvoiceTests : ServerPageTest
             Command(page, "Voice and SMS Usage", "Assign");
             page.WaitForAssertion(() => Assert.Contains("Yes", Rows(page, "Harborview Dental - Front Desk" + product).Last().TextContent), Wait);
         }
+        // Edited to 2400 at 0.010 (the cost stays), with a tax code from Halo's list.
+        Command(page, "Harborview Dental - Front DeskVoice Minutes Inbound", "Edit");
+        page.WaitForAssertion(() => Assert.Contains("Sales Tax 8.25%", page.Find(".e-dialog").TextContent), Wait);
+        page.Find(".e-dialog input[placeholder='Qty Order']").Change("2400");
+        page.Find(".e-dialog input[placeholder='Unit Price']").Change("0.01");
+        page.Find(".e-dialog input[placeholder='Unit Price']").Blur();
+        page.Find(".e-dialog form").Submit();
+        page.WaitForAssertion(() => Assert.Contains(Server.Store.ProcessedLines, l => l.QtyOrder == 2400 && l.TotalPrice == 24), Wait);
         foreach (var product in new[] { "Voice Minutes Inbound", "SMS Outbound" }) Click(page, () => Rows(page, "Harborview Dental - Front Desk" + product).LastOrDefault());
         Action(page, "Queue Charges for HaloPSA");
         page.WaitForAssertion(() => Assert.Contains("Send Charges to HaloPSA", page.Markup), Wait);
@@ -160,5 +169,7 @@ public class ReadyToInvoiceTests : ServerPageTest
         page.WaitForAssertion(() => Assert.Contains("Halo Invoice View", page.Markup), Wait);
         Assert.Equal(2, Rows(page, "Voice and SMS Usage").Count(r => r.TextContent.Contains("EX"))); // the invoice's lines, with Halo's tax code
         Assert.All(Server.Store.ProcessedLines.Where(l => l.HaloCompanyId == 12), l => Assert.Equal("Invoiced", l.StateLine));
+        var edited = Server.Sample.InvoiceById(invoice)!.lines.Single(l => l.qty_order == 2400);
+        Assert.Equal((24, 0.01), (edited.total_price, edited.unit_price)); // billed at the price, not the cost
     }
 }
