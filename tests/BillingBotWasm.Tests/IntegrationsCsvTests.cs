@@ -1,5 +1,6 @@
 using System.Net.Http.Json;
 using BillingBotWasm.Client.Pages.ImportsCSV;
+using BillingBotWasm.Client.Shared;
 using BillingBotWasm.Shared.DTOs.Integrations;
 using BillingBotWasm.Shared.Entities;
 using BillingBotWasm.Shared.Services;
@@ -28,7 +29,9 @@ public class IntegrationsCsvTests : PaidTenantTest
             layout.TenantId = Guid.Parse(user.TenantId);
             (await http.PostAsJsonAsync("api/IntegrationsCSV/CreateIntegrationCsv", layout)).EnsureSuccessStatusCode();
         }
-        var page = RenderComponent<IntegrationsCSV>(p => p.AddCascadingValue(user));
+        // Reached as a user reaches it: the menu's "Imports CSV" entry, then the page the router shows there.
+        var menu = RenderComponent<NavMenu>(p => p.Add(m => m.UserData, user));
+        var page = Route(menu.FindAll("a").Single(a => a.TextContent.Contains("Imports CSV")).GetAttribute("href")!, user).FindComponent<IntegrationsCSV>();
         Act(() => page.FindAll("button").First(b => b.TextContent == "New Integration"));
         return (page, user);
     }

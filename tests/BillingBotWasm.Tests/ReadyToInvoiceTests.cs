@@ -1,4 +1,6 @@
+using System.Net.Http.Json;
 using AngleSharp.Dom;
+using BillingBotWasm.Shared.DTOs.BillingBot;
 using BillingBotWasm.Client.Pages.ReadyToInvoices;
 using BillingBotWasm.Shared.Entities;
 using BillingBotWasm.Shared.Services;
@@ -171,5 +173,37 @@ public class ReadyToInvoiceTests : ServerPageTest
         Assert.All(Server.Store.ProcessedLines.Where(l => l.HaloCompanyId == 12), l => Assert.Equal("Invoiced", l.StateLine));
         var edited = Server.Sample.InvoiceById(invoice)!.lines.Single(l => l.qty_order == 2400);
         Assert.Equal((24, 0.01), (edited.total_price, edited.unit_price)); // billed at the price, not the cost
+    }
+
+    [Fact]
+    public async Task Each_CSV_layout_picked_shows_only_its_own_lines()
+    {
+        const string email = "rti-csv@example.com";
+        var user = await Server.NewTenant(email);
+        await Server.AddIntegration(user, new Integration { CodeIntegration = "csv", NameIntegration = "Imports CSV" });
+        var http = Server.CreateClient();
+        foreach (var (name, customers) in new[] { ("Backup vendor", new[] { "Acme Corp", "Globex", "Initech" }), ("Mail vendor", new[] { "Umbrella", "Hooli" }) })
+        {
+            var layout = new IntegrationCSV { Id = Guid.NewGuid(), TenantId = Guid.Parse(user.TenantId), NameIntegration = name };
+            (await http.PostAsJsonAsync("api/IntegrationsCSV/CreateIntegrationCsv", layout)).EnsureSuccessStatusCode();
+            var lines = customers.Select(c => new ProcessedLine { SourceCompanyId = c, SourceCompanyName = c, SourceProductId = "SEAT", QtyOrder = 1, TotalPrice = 10, IntegrationCSVId = layout.Id }).ToList();
+            (await http.PostAsJsonAsync("api/ProcessedLines/UpdateProcessedLinesFromCSVByTenant", new ProcessedLineRequest
+                { userData = new UserData { TenantId = user.TenantId, ProcessPeriod = "2026-12", IntegrationCSVId = layout.Id.ToString() }, LinesProcessed = lines })).EnsureSuccessStatusCode();
+        }
+        await SignInAs(email, "Tenant");
+        user.BNotMatchReadToinvoice = true; // Show Unmatched Companies
+        var page = RenderComponent<ReadToInvoice>(p => p.AddCascadingValue(user));
+        page.WaitForAssertion(() => Assert.Contains("Ready to Invoice", page.Markup), Wait);
+        await Pick(page, 1, "2026-12");
+        await Pick(page, 0, "Imports CSV");
+        int Layouts() => page.FindAll("select").ToList().FindIndex(s => s.QuerySelectorAll("option").Any(o => o.TextContent == "Mail vendor"));
+        page.WaitForAssertion(() => Assert.NotEqual(-1, Layouts()), Wait);
+
+        foreach (var (layout, customers) in new[] { ("Backup vendor", 3), ("Mail vendor", 2) })
+        {
+            await Pick(page, Layouts(), layout);
+            page.WaitForAssertion(() => Assert.Equal(customers, page.FindAll("#GridSummary tr.e-row").Count), Wait);
+            Assert.Equal(layout, page.FindAll("select")[Layouts()].QuerySelector("option[selected]")?.TextContent);
+        }
     }
 }
