@@ -49,7 +49,7 @@ public static partial class BillingBotApi
         // an empty entry (no BaseUrl_Halo), which the client turns into "NO TENANT".
         api.MapPost("/Tenants/GetTenant", (UserData u, Store s) =>
         {
-            if (string.IsNullOrWhiteSpace(u.PrimaryUserEmail) && string.IsNullOrWhiteSpace(u.TenantId))
+            if (string.IsNullOrWhiteSpace(u.PrimaryUserEmail) && string.IsNullOrWhiteSpace(u.TenantId) && string.IsNullOrWhiteSpace(u.UserId))
                 return new BaseResponse<TenantDTO> { IsError = true, Message = "No user email in the request" };
             lock (s.Lock)
             {

@@ -23,6 +23,9 @@ public static class SignIn
     const string SessionCookie = "auth0_session";
     const int Lifetime = 3600;
 
+    /// <summary>The subject id (sub) this provider gives the user of an email.</summary>
+    public static string Sub(string email) => "auth0|" + Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(email.ToLowerInvariant())))[..24].ToLowerInvariant();
+
     record Grant(string RedirectUri, string Challenge, string Method, string Email, string[] Roles, string Scope, string? Nonce, DateTime Expires);
 
     public static void MapSignIn(this WebApplication app)
@@ -56,8 +59,6 @@ public static class SignIn
             }
             catch (Exception) { return null; }
         }
-
-        static string Sub(string email) => "auth0|" + Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(email.ToLowerInvariant())))[..24].ToLowerInvariant();
 
         // Roles the pages ask for: a sign-in gets "Tenant" once the email has a tenant in the
         // store, else "NewTenant" (the same rule Pages/Index.razor.cs applies in memory). A token

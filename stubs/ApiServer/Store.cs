@@ -29,12 +29,13 @@ public partial class Store
     /// <summary>Tenants whose records are at version 2.0 (new tenants start there).</summary>
     public readonly HashSet<Guid> Version20 = new();
 
-    /// <summary>The tenant a request speaks for: by TenantId, else by the signed-in email.</summary>
+    /// <summary>The tenant a request speaks for: by TenantId, else by the signed-in email, else by the
+    /// sign-in's subject id (UserId, what a page opened by its address knows).</summary>
     public Tenant? TenantOf(UserData? u)
     {
         if (u == null) return null;
         if (Guid.TryParse(u.TenantId, out var id) && Tenants.FirstOrDefault(t => t.Id == id) is { } byId) return byId;
-        return TenantByEmail(u.PrimaryUserEmail);
+        return TenantByEmail(u.PrimaryUserEmail) ?? Tenants.FirstOrDefault(t => u.UserId != null && u.UserId == SignIn.Sub(t.PrimaryUserEmail ?? ""));
     }
 
     public Tenant? TenantByEmail(string? email) => string.IsNullOrWhiteSpace(email) ? null

@@ -83,7 +83,7 @@ public class IntegrationsTests : PaidTenantTest
         var page = await OpenPage("p8@example.com");
 
         Click(page, "Add", 1);
-        JSInterop.VerifyInvoke("openNewTab");
+        page.WaitForAssertion(() => JSInterop.VerifyInvoke("openNewTab"), TimeSpan.FromSeconds(10));
         Press(page, "Test Connection");
         page.WaitForAssertion(() => Assert.Contains(Alerts(), a => a.Contains("!Error. Invalid Data")), TimeSpan.FromSeconds(10));
 

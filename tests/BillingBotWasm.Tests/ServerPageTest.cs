@@ -135,8 +135,8 @@ public abstract class ServerPageTest : TestContext
     {
         Services.AddSingleton<IAccessTokenProvider>(new StandInTokenProvider(await Server.AccessTokenFor(email)));
         Auth.SetAuthorized(email);
-        Auth.SetClaims(new System.Security.Claims.Claim("sub", "auth0|" + email));
         Auth.SetRoles(roles);
+        Auth.SetClaims(new System.Security.Claims.Claim("sub", SignIn.Sub(email)));
     }
 
     /// <summary>
@@ -152,8 +152,8 @@ public abstract class ServerPageTest : TestContext
         var account = new RemoteUserAccount { AdditionalProperties = JsonSerializer.Deserialize<Dictionary<string, object>>(idToken)! };
         var user = await new RolesClaimsPrincipalFactory(null!).CreateUserAsync(account, new RemoteAuthenticationUserOptions { RoleClaim = "role" });
         Auth.SetAuthorized(email);
-        Auth.SetClaims(new System.Security.Claims.Claim("sub", "auth0|" + email));
         Auth.SetRoles([.. user.FindAll("role").Select(c => c.Value)]);
+        Auth.SetClaims(user.FindFirst("sub")!);
     }
 
     /// <summary>What the program's router shows at <paramref name="uri"/>: the page, once its [Authorize] roles are met.</summary>

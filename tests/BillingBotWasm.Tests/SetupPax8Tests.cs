@@ -69,7 +69,7 @@ public class SetupPax8Tests : ServerPageTest
     {
         var tenant = Guid.Empty;
         await SignInThenRenew("setup@example.com", async () => tenant = await Pax8Tenant(Server, "setup@example.com"));
-        var user = new UserData { PrimaryUserEmail = "setup@example.com" };
+        var user = new UserData(); // opened by its address: the page knows only the signed-in user
 
         var page = Route("/Setup", user);
         page.WaitForAssertion(() => Assert.Contains("Finish Setup", page.Markup), TimeSpan.FromSeconds(15));
