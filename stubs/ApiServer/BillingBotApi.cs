@@ -241,11 +241,10 @@ public static partial class BillingBotApi
         api.MapPost("/Integrations/ValidateIntegration", (ValidateCredentialRequest r, Store s, SampleData sd) =>
         {
             ValidateCredentialResponse reply;
-            string? code;
-            lock (s.Lock) code = r.Authorization_Code_Pax8 ?? s.TenantOf(new UserData { TenantId = r.TenantId! })?.Authorization_Code_Pax8;
-            lock (sd.Lock)
-                reply = !(r.EnabledPax8OAuth2 && r.IntegrationCode == "pax8") ? sd.Validate(r)
-                    : sd.Pax8Codes.Contains(code ?? "") ? sd.Validate(new() { IntegrationCode = "pax8", ClientId = sd.Pax8.ClientId, ClientSecret = sd.Pax8.ClientSecret }) : new() { Error = true };
+            var oauth2 = r.EnabledPax8OAuth2 && r.IntegrationCode == "pax8";
+            string? code = null;
+            if (oauth2) lock (s.Lock) code = r.Authorization_Code_Pax8 ?? s.TenantOf(new UserData { TenantId = r.TenantId! })?.Authorization_Code_Pax8;
+            lock (sd.Lock) reply = !oauth2 ? sd.Validate(r) : sd.Pax8Codes.Contains(code ?? "") ? sd.Pax8Tokens() : new() { Error = true };
             if (!reply.Error) reply.LiveTokenId = Guid.NewGuid().ToString();
             return reply;
         });
@@ -265,9 +264,12 @@ public static partial class BillingBotApi
                 // Pax8 without keys (OAuth2): the tenant's granted authorisation code and the tokens Pax8 gives for it.
                 if (i.CodeIntegration == "pax8" && string.IsNullOrEmpty(i.ClientId))
                 {
-                    lock (sd.Lock) if (!sd.Pax8Codes.Contains(t.Authorization_Code_Pax8 ?? "")) return Fail(400, "Pax8: the tenant has not authorised access");
+                    ValidateCredentialResponse tokens;
+                    lock (sd.Lock)
+                        if (!sd.Pax8Codes.Contains(t.Authorization_Code_Pax8 ?? "")) return Fail(400, "Pax8: the tenant has not authorised access");
+                        else tokens = sd.Pax8Tokens();
                     (i.AuthorizationCode, i.AccessTokenOAuth2, i.RefreshTokenOAuth2, i.TimeExpirationTokenPax8OAuth2) =
-                        (t.Authorization_Code_Pax8!, SampleData.NewToken("pax8"), SampleData.NewToken("refresh"), DateTime.UtcNow.AddHours(1));
+                        (t.Authorization_Code_Pax8!, tokens.AccessTokenOAuth2!, tokens.RefreshToken!, DateTime.UtcNow.AddSeconds(tokens.Expires_In));
                 }
                 s.Integrations.Add(i);
                 return Results.Ok(new IntegrationResponseDto { Id = i.Id, CodeIntegration = i.CodeIntegration, NameIntegration = i.NameIntegration });

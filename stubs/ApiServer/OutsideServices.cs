@@ -197,7 +197,7 @@ public static partial class OutsideServices
         lock (data.Lock)
             if (!refresh && !data.Pax8Codes.Contains(u.AuthorizationCodePax8 ?? i.AuthorizationCode!)) return Refused("Pax8: authorization code not recognised");
         if (refresh && i.RefreshTokenOAuth2?.StartsWith("refresh.") != true) return Refused("Pax8: refresh token not recognised");
-        var token = data.Validate(new ValidateCredentialRequest { IntegrationCode = "pax8", ClientId = data.Pax8.ClientId, ClientSecret = data.Pax8.ClientSecret, BaseUrl = "" });
+        var token = data.Pax8Tokens();
         return Results.Ok(new BaseResponse<ValidateCredentialResponse> { Entry = token, Message = refresh ? "Refresh token Pax8" : "Token Pax8" });
     }
 }

@@ -73,6 +73,9 @@ public partial class SampleData
         CheckKeys(r.IntegrationCode, r.ClientId, r.ClientSecret, r.BaseUrl) != null ? new() { Error = true }
         : new() { AccessToken = NewToken(r.IntegrationCode), AccessTokenOAuth2 = NewToken(r.IntegrationCode), RefreshToken = NewToken("refresh"), Expires_In = 3600 };
 
+    /// <summary>The tokens Pax8 gives the partner's OAuth2 app (for a granted code or a refresh).</summary>
+    public ValidateCredentialResponse Pax8Tokens() => Validate(new() { IntegrationCode = "pax8", ClientId = Pax8.ClientId, ClientSecret = Pax8.ClientSecret, BaseUrl = "" });
+
     public static string NewToken(string? service) => $"{service}.{Guid.NewGuid():N}";
 }
 

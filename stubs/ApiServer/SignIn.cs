@@ -173,8 +173,9 @@ public static class SignIn
             var prompt = q["prompt"].ToString();
             if (prompt != "login" && c.Request.Cookies[SessionCookie] is { } sid && sessions.TryGetValue(sid, out var session))
             {
-                sessions[sid] = session with { Roles = Roles(session.Email, session.Roles) };
-                return SendCode(c, q, session.Email, sessions[sid].Roles);
+                var roles = Roles(session.Email, session.Roles);
+                sessions[sid] = (session.Email, roles);
+                return SendCode(c, q, session.Email, roles);
             }
             if (prompt == "none") return Back(q, "error=login_required");
             var hidden = string.Concat(q.Select(kv => $"<input type=\"hidden\" name=\"{WebUtility.HtmlEncode(kv.Key)}\" value=\"{WebUtility.HtmlEncode(kv.Value.ToString())}\">"));
@@ -199,9 +200,10 @@ public static class SignIn
             var email = f["email"].ToString().Trim();
             if (email.Length < 3 || !email.Contains('@')) return Results.BadRequest("Enter an email address.");
             var sid = Base64Url.EncodeToString(RandomNumberGenerator.GetBytes(32));
-            sessions[sid] = (email, Roles(email));
+            var roles = Roles(email);
+            sessions[sid] = (email, roles);
             c.Response.Cookies.Append(SessionCookie, sid, new CookieOptions { HttpOnly = true, SameSite = SameSiteMode.Lax, Path = PathBase });
-            return SendCode(c, q, email, sessions[sid].Roles);
+            return SendCode(c, q, email, roles);
         }).DisableAntiforgery();
 
         g.MapPost("/oauth/token", async (HttpContext c) =>

@@ -131,12 +131,16 @@ public abstract class ServerPageTest : TestContext
     }
 
     /// <summary>Signs the user in through the stand-in, as the given role.</summary>
-    protected async Task SignInAs(string email, params string[] roles)
+    protected async Task SignInAs(string email, params string[] roles) =>
+        SignedIn(email, await Server.AccessTokenFor(email), new System.Security.Claims.Claim("sub", SignIn.Sub(email)), roles);
+
+    /// <summary>The pages' user: the access token they send, the subject claim and the roles (set before the claims, which bUnit's SetRoles drops).</summary>
+    void SignedIn(string email, string accessToken, System.Security.Claims.Claim sub, string[] roles)
     {
-        Services.AddSingleton<IAccessTokenProvider>(new StandInTokenProvider(await Server.AccessTokenFor(email)));
+        Services.AddSingleton<IAccessTokenProvider>(new StandInTokenProvider(accessToken));
         Auth.SetAuthorized(email);
         Auth.SetRoles(roles);
-        Auth.SetClaims(new System.Security.Claims.Claim("sub", SignIn.Sub(email)));
+        Auth.SetClaims(sub);
     }
 
     /// <summary>
@@ -147,13 +151,10 @@ public abstract class ServerPageTest : TestContext
     protected async Task SignInThenRenew(string email, Func<Task> meanwhile)
     {
         var tokens = await Server.SignInThenRenew(email, meanwhile);
-        Services.AddSingleton<IAccessTokenProvider>(new StandInTokenProvider(tokens.GetProperty("access_token").GetString()!));
         var idToken = System.Buffers.Text.Base64Url.DecodeFromChars(tokens.GetProperty("id_token").GetString()!.Split('.')[1]);
         var account = new RemoteUserAccount { AdditionalProperties = JsonSerializer.Deserialize<Dictionary<string, object>>(idToken)! };
         var user = await new RolesClaimsPrincipalFactory(null!).CreateUserAsync(account, new RemoteAuthenticationUserOptions { RoleClaim = "role" });
-        Auth.SetAuthorized(email);
-        Auth.SetRoles([.. user.FindAll("role").Select(c => c.Value)]);
-        Auth.SetClaims(user.FindFirst("sub")!);
+        SignedIn(email, tokens.GetProperty("access_token").GetString()!, user.FindFirst("sub")!, [.. user.FindAll("role").Select(c => c.Value)]);
     }
 
     /// <summary>What the program's router shows at <paramref name="uri"/>: the page, once its [Authorize] roles are met.</summary>

@@ -4,7 +4,6 @@ using BillingBotWasm.Shared.Entities;
 using BillingBotWasm.Shared.Services;
 using Bunit;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
