@@ -118,6 +118,16 @@ public class IntegrationsTests : PaidTenantTest
         Type(page, "Customer Number", ingram.CustomerNumber);
         Press(page, "Save Settings");
         page.WaitForAssertion(() => Assert.Equal(ingram.CustomerNumber, Assert.Single(Server.Store.Integrations).CustomerNumberIngram), TimeSpan.FromSeconds(10));
+
+        Click(page, "Edit Integration", 3);
+        Act(() => Assert.Equal(ingram.CustomerNumber, page.Find("input[placeholder='Customer Number']").GetAttribute("value")));
+        Act(() => page.Find("input[type=radio][value=AssignRecurringInvoice]").Change(true));
+        var shown = Alerts().Count();
+        Press(page, "Save Settings");
+        page.WaitForAssertion(() => Assert.Contains("Settings have been updated.", Alerts().Skip(shown).Single()), TimeSpan.FromSeconds(10));
+        var saved = Assert.Single(Server.Store.Integrations);
+        Assert.True(saved.AssignRecurringInvoice);
+        Assert.Equal(ingram.CustomerNumber, saved.CustomerNumberIngram);
     }
 
     [Fact]

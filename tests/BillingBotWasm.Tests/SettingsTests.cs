@@ -69,6 +69,11 @@ public class SettingsTests : ServerPageTest
         Assert.Equal(("Services Income", "Software Subscriptions", "Fabrikam Endpoint Protection"), (Chosen(page, 0), Chosen(page, 1), Chosen(page, 3)));
         Assert.True(Box(page, "Collapse Azure Lines").HasAttribute("checked") && Box(page, "Latest Invoices").HasAttribute("checked"));
         Assert.True(Box(page, "Create items in HaloPSA").HasAttribute("checked"));
+
+        await Pick(page, 0, "Select Default Income Account");
+        await Save(page);
+        t = Server.Store.TenantByEmail(Email)!;
+        Assert.True(string.IsNullOrEmpty(t.DefaultAccountsCode) && t.DefaultIncomeAccountsName == null);
     }
 
     [Fact]

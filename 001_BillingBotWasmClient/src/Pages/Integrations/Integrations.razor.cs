@@ -252,6 +252,7 @@ public partial class Integrations
                         integrationAux.AssignNewInvoice = integDTO.AssignNewInvoice;
                         integrationAux.AssignLastInvoice = integDTO.AssignLastInvoice;
                         integrationAux.AssignRecurringInvoice = integDTO.AssignRecurringInvoice;
+                        integrationAux.CustomerNumberIngram = integDTO.CustomerNumberIngram;
 
 
                         integrationAux.ConfiguredIntegration = true;

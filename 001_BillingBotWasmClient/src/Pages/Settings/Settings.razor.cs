@@ -459,10 +459,10 @@ namespace BillingBotWasm.Client.Pages.Settings
                 if (checkedValueAssignInvoice == "AssignNewInvoice") { TenantSettings.AssignNewInvoice = true; }
                 if (checkedValueAssignInvoice == "AssignLastInvoice") { TenantSettings.AssignLastInvoice = true; }
                 if (checkedValueAssignInvoice == "AssignRecurringInvoice") { TenantSettings.AssignRecurringInvoice = true; }
-                // The default codes' names are stored with them, as CreateTenant does.
-                TenantSettings.DefaultIncomeAccountsName = ListDefaultAccountsCode.FirstOrDefault(item => item.Id == TenantSettings.DefaultAccountsCode)?.Name ?? TenantSettings.DefaultIncomeAccountsName;
-                TenantSettings.DefaultExpenseAccountsName = ListDefaultExpenseCode.FirstOrDefault(item => item.Id == TenantSettings.DefaultExpenseCode)?.Name ?? TenantSettings.DefaultExpenseAccountsName;
-                TenantSettings.DefaultTaxAccountsName = ListDefaultTaxCode.FirstOrDefault(item => item.Id == TenantSettings.DefaultTaxCode)?.Name ?? TenantSettings.DefaultTaxAccountsName;
+                // The default codes' names are stored with them, as CreateTenant does (none when no code is chosen).
+                TenantSettings.DefaultIncomeAccountsName = ListDefaultAccountsCode.FirstOrDefault(item => item.Id == TenantSettings.DefaultAccountsCode)?.Name;
+                TenantSettings.DefaultExpenseAccountsName = ListDefaultExpenseCode.FirstOrDefault(item => item.Id == TenantSettings.DefaultExpenseCode)?.Name;
+                TenantSettings.DefaultTaxAccountsName = ListDefaultTaxCode.FirstOrDefault(item => item.Id == TenantSettings.DefaultTaxCode)?.Name;
                 // The success toast and navigation run only if UpdateTenant does not throw. A
                 // thrown error lands in the catch, and the user stays on the page.
                 await dataProcessingBillingBot.UpdateTenant(TenantSettings);
