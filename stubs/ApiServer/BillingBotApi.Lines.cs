@@ -152,6 +152,7 @@ public static partial class BillingBotApi
                 var state = l.StateLine;
                 Store.Copy(d, l, nameof(d.Id), nameof(d.TenantId));
                 l.StateLine = d.StateLine ?? state;
+                if (d.ItemTaxCodeNum != 0) l.ItemTaxCode = d.ItemTaxCodeNum.ToString(); // the tax code chosen in the edit dialog
                 RecheckCompany(s, l);
                 return Results.Ok(l);
             }

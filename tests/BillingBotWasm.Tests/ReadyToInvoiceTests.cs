@@ -155,8 +155,13 @@ public class ReadyToInvoiceTests : ServerPageTest
         page.Find(".e-dialog input[placeholder='Qty Order']").Change("2400");
         page.Find(".e-dialog input[placeholder='Unit Price']").Change("0.01");
         page.Find(".e-dialog input[placeholder='Unit Price']").Blur();
+        IElement TaxCodes() => page.FindAll(".e-dialog select")[2];
+        TaxCodes().Change(TaxCodes().QuerySelectorAll("option").First(o => o.TextContent == "Sales Tax 8.25%").GetAttribute("value"));
         page.Find(".e-dialog form").Submit();
-        page.WaitForAssertion(() => Assert.Contains(Server.Store.ProcessedLines, l => l.QtyOrder == 2400 && l.TotalPrice == 24), Wait);
+        page.WaitForAssertion(() => Assert.Contains(Server.Store.ProcessedLines, l => l.QtyOrder == 2400 && l.TotalPrice == 24 && l.ItemTaxCode == "1"), Wait);
+        Command(page, "Harborview Dental - Front DeskVoice Minutes Inbound", "Edit"); // shows the chosen tax code again
+        page.WaitForAssertion(() => Assert.Equal("Sales Tax 8.25%", TaxCodes().QuerySelector("option[selected]")?.TextContent), Wait);
+        Click(page, () => page.FindAll(".e-dialog button").FirstOrDefault(b => b.TextContent == "Cancel"));
         foreach (var product in new[] { "Voice Minutes Inbound", "SMS Outbound" }) Click(page, () => Rows(page, "Harborview Dental - Front Desk" + product).LastOrDefault());
         Action(page, "Queue Charges for HaloPSA");
         page.WaitForAssertion(() => Assert.Contains("Send Charges to HaloPSA", page.Markup), Wait);
@@ -169,10 +174,10 @@ public class ReadyToInvoiceTests : ServerPageTest
 
         Command(page, invoice.ToString(), "Show Invoice");
         page.WaitForAssertion(() => Assert.Contains("Halo Invoice View", page.Markup), Wait);
-        Assert.Equal(2, Rows(page, "Voice and SMS Usage").Count(r => r.TextContent.Contains("EX"))); // the invoice's lines, with Halo's tax code
+        Assert.Single(Rows(page, "Voice and SMS Usage"), r => r.TextContent.Contains("EX")); // the invoice's lines, with their tax codes
         Assert.All(Server.Store.ProcessedLines.Where(l => l.HaloCompanyId == 12), l => Assert.Equal("Invoiced", l.StateLine));
         var edited = Server.Sample.InvoiceById(invoice)!.lines.Single(l => l.qty_order == 2400);
-        Assert.Equal((24, 0.01), (edited.total_price, edited.unit_price)); // billed at the price, not the cost
+        Assert.Equal((24, 0.01, "TX", 1.98), (edited.total_price, edited.unit_price, edited.tax_code, edited.tax_amount)); // billed at the price, not the cost, with the chosen tax
     }
 
     [Fact]

@@ -11,7 +11,9 @@ public class AutomapperPerfiles : Profile
 {
 	public AutomapperPerfiles()
 	{
-		CreateMap<ProcessedLine, ProcessedLineDto>();
+		// The edit dialog's tax code list is bound to the number of the line's tax code.
+		CreateMap<ProcessedLine, ProcessedLineDto>()
+			.ForMember(d => d.ItemTaxCodeNum, o => o.MapFrom((s, d) => int.TryParse(s.ItemTaxCode, out var code) ? code : 0));
 		CreateMap<OrderLineIngramMicro, OrderLineIngramMicroDto>();
 		CreateMap<Integration, IntegrationDto>();
 		// The reverse map lets edited IntegrationDto values be turned back into Integration
