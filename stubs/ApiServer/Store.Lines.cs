@@ -90,7 +90,7 @@ public partial class Store
                 {
                     SourceCompanyId = g.Key.SourceCompanyId, SourceCompanyName = g.Key.SourceCompanyName, CompanyId = c?.Id,
                     HaloCompanyId = c?.HaloCompanyId ?? 0, HaloCompanyName = c?.HaloCompanyName!, InvoiceIdAssing = c?.WorkingInvoice!,
-                    CountCompany = g.Count(), WithoutHalo = c == null ? "U" : c.ExcludeFromInvoice ? "X" : "", ExcludeFromInvoice = c?.ExcludeFromInvoice ?? false,
+                    CountCompany = g.Count(), WithoutHalo = c == null ? "U" : c.ExcludeFromInvoice ? "X" : "", ExcludeFromInvoice = c?.ExcludeFromInvoice ?? g.Any(l => l.ExcludeCompany), // an unmatched client: its lines' ExcludeCompany charge
                 };
             }).ToList(),
         };

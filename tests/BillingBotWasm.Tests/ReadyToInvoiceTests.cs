@@ -134,6 +134,25 @@ public class ReadyToInvoiceTests : ServerPageTest
     }
 
     [Fact]
+    public async Task An_excluded_client_with_no_halo_match_reads_back_excluded_and_is_included_again()
+    {
+        var page = await PageWithTwilioCharges("rti-exclude-company@example.com");
+        JSInterop.Setup<bool>("customConfirm", _ => true).SetResult(true);
+        page.Find("input[type=checkbox]").Change(false); // Summary View off: the client commands show
+        Command(page, "Cedar Ridge Logistics - Dispatch", "Exclude-Include Company");
+        page.WaitForAssertion(() => Assert.Equal("ExcludeCompany", Assert.Single(Server.Store.AssignmentCharges).TypeAssignment), Wait);
+
+        string Summary() => page.Find("#GridSummary").TextContent;
+        page.WaitForAssertion(() => Assert.DoesNotContain("Cedar Ridge", Summary()), Wait);
+        Action(page, "Import Twilio Charges"); // the lines read again list it (unmatched)
+        page.WaitForAssertion(() => Assert.Contains("Cedar Ridge", Summary()), Wait);
+        Command(page, "Cedar Ridge Logistics - Dispatch", "Exclude-Include Company");
+        page.WaitForAssertion(() => Assert.Empty(Server.Store.AssignmentCharges), Wait);
+        Assert.Contains("activate this company", JSInterop.Invocations["customConfirm"].Last().Arguments[1]!.ToString()!.Replace("deactivate", "-"));
+        Assert.All(Server.Store.ProcessedLines, l => Assert.False(l.ExcludeCompany));
+    }
+
+    [Fact]
     public async Task A_mapped_client_is_sent_to_halo_and_the_invoice_is_read_back()
     {
         var page = await PageWithTwilioCharges("rti-send@example.com");
