@@ -324,7 +324,7 @@ public static partial class BillingBotApi
             }
         });
 
-        // One row per Halo client for the integration (new clients added, names refreshed).
+        // One row per Halo client for the integration (new clients added, names refreshed, matched by name).
         api.MapPost("/Integrations/UpdateCompaniesbyIntegration", async (UserData u, Store s, SampleData sd, IHubContext<BillingBotHub> hub) =>
         {
             await hub.Progress("Loading clients from Halo...");
@@ -346,7 +346,13 @@ public static partial class BillingBotApi
                             Id = Guid.NewGuid(), IntegrationId = i.Id, TenantId = t.Id, HaloCompanyId = c.Id, HaloCompanyName = c.Name, GlobalSetting = true,
                         }, nameof(Integration.Id), nameof(Integration.TenantId)));
                 }
-                return Results.Ok(s.Companies.Where(x => x.IntegrationId == i.Id).ToList());
+                // A Halo client's row with no source company takes the one of the same name (case aside) that no other row holds.
+                var mine = s.Companies.Where(x => x.IntegrationId == i.Id).ToList();
+                foreach (var r in mine.Where(r => r.HaloCompanyId != 0 && string.IsNullOrEmpty(r.IntegrationCompanyId)))
+                    if (SourceCompanies(s, sd, i).FirstOrDefault(x => string.Equals(x.NameCompany, r.HaloCompanyName, StringComparison.OrdinalIgnoreCase)
+                        && mine.All(m => m.IntegrationCompanyId != x.IdCompany)) is { } match)
+                        (r.IntegrationCompanyId, r.IntegrationCompanyName) = (match.IdCompany, match.NameCompany);
+                return Results.Ok(mine);
             }
         });
 

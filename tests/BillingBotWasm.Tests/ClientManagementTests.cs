@@ -54,11 +54,11 @@ public class ClientManagementTests : TenantPageTest
         var page = Open(user);
         Choose(page, "Pax8");
 
-        Click(page, "Cedar Ridge Logistics", "Assign Company");
-        page.FindAll(".e-dialog tr").First(r => r.TextContent.Contains("Cedar Ridge")).QuerySelector("button[title='Assign']")!.Click();
-        page.WaitForAssertion(() => Assert.All(Server.Store.ProcessedLines.Where(l => l.SourceCompanyName == "Cedar Ridge Logistics"),
-            l => Assert.Equal(Company("Cedar Ridge Logistics").Id, l.CompanyId)));
-        Assert.Equal("b2d5f8a1-2222-4c3b-8d4e-6f7a8b9c0d12", Company("Cedar Ridge Logistics").IntegrationCompanyId);
+        Click(page, "Maple Street Bakery", "Assign Company"); // the Pax8 company no Halo client's name matched
+        page.FindAll(".e-dialog tr").First(r => r.TextContent.Contains("Juniper Lane")).QuerySelector("button[title='Assign']")!.Click();
+        page.WaitForAssertion(() => Assert.All(Server.Store.ProcessedLines.Where(l => l.SourceCompanyName == "Juniper Lane Architects"),
+            l => Assert.Equal(Company("Maple Street Bakery").Id, l.CompanyId)));
+        Assert.Equal("c3e6a9b2-3333-4d4c-9e5f-7a8b9c0d1e23", Company("Maple Street Bakery").IntegrationCompanyId);
 
         Click(page, "Harborview Dental Group", "Edit");
         page.Find(".e-dialog label:contains('Do Not Invoice') input").Change(true);
@@ -121,7 +121,7 @@ public class ClientManagementTests : TenantPageTest
         void Assign(string sourceId, int haloId)
         {
             var dialog = RenderComponent<AsignCompanyHalo>(p => p.AddCascadingValue(user)
-                .Add(d => d.GridData, new List<HaloCustomer> { new() { id = haloId, name = "Cedar Ridge Logistics" } })
+                .Add(d => d.GridData, new List<HaloCustomer> { new() { id = haloId, name = "Maple Street Bakery" } })
                 .Add(d => d.Company, new CompaniesIntegration { Id = Guid.NewGuid(), TenantId = Guid.Parse(user.TenantId!), IntegrationId = Server.Store.Integrations[0].Id,
                     IntegrationCompanyId = sourceId, IntegrationCompanyName = sourceId })
                 .Add(d => d.CloseAsignCompanyHalo, r => { result.Add(r); return Task.FromResult(false); })
@@ -131,12 +131,12 @@ public class ClientManagementTests : TenantPageTest
             dialog.WaitForAssertion(() => Assert.Equal(count + 1, result.Count));
         }
 
-        Assign("src-1", 15);
-        Assert.Equal(Company("Cedar Ridge Logistics").Id.ToString(), result[0].CompanyId);
-        Assert.Equal("src-1", Company("Cedar Ridge Logistics").IntegrationCompanyId);
+        Assign("src-1", 21); // Maple Street Bakery: no Pax8 company of its name
+        Assert.Equal(Company("Maple Street Bakery").Id.ToString(), result[0].CompanyId);
+        Assert.Equal("src-1", Company("Maple Street Bakery").IntegrationCompanyId);
 
-        Assign("src-2", 15);
-        var rows = Server.Store.Companies.Where(c => c.HaloCompanyId == 15).ToList();
+        Assign("src-2", 21);
+        var rows = Server.Store.Companies.Where(c => c.HaloCompanyId == 21).ToList();
         Assert.Equal(2, rows.Count);
         Assert.Equal("src-2", rows.Single(c => c.Id.ToString() == result[1].CompanyId).IntegrationCompanyId);
     }

@@ -78,7 +78,11 @@ public class SetupPax8Tests : ServerPageTest
         Assert.Equal(period, user.ProcessPeriod);
         Assert.Equal(tenant.ToString(), user.TenantId);
         var pax8 = Pax8Of(tenant);
-        Assert.Equal(Server.Sample.Halo.Clients.Count(c => !c.inactive), Server.Store.Companies.Count(c => c.IntegrationId == pax8.Id));
+        var clients = Server.Store.Companies.Where(c => c.IntegrationId == pax8.Id).ToDictionary(c => c.HaloCompanyName!, c => c.IntegrationCompanyName);
+        Assert.Equal(Server.Sample.Halo.Clients.Count(c => !c.inactive), clients.Count);
+        Assert.Equal(("Harborview Dental Group", "Cedar Ridge Logistics", null), (clients["Harborview Dental Group"], clients["Cedar Ridge Logistics"], clients["Maple Street Bakery"]));
+        var lines = Server.Store.ProcessedLines.Where(l => l.IntegrationId == pax8.Id).ToList();
+        Assert.All(lines, l => Assert.Equal(l.SourceCompanyName == "Juniper Lane Architects", l.CompanyId == null)); // Harborview's and Cedar Ridge's lines arrive matched
         Assert.Contains(Server.Store.Products, p => p.IntegrationId == pax8.Id);
         Assert.All(Server.Store.ProcessedLines.Where(l => l.TenantId == tenant), l => Assert.Equal(period, l.MonthProcess));
     }
