@@ -347,9 +347,9 @@ public static partial class BillingBotApi
                         }, nameof(Integration.Id), nameof(Integration.TenantId)));
                 }
                 // A Halo client's row with no source company takes the one of the same name (case aside) that no other row holds.
-                var mine = s.Companies.Where(x => x.IntegrationId == i.Id).ToList();
+                var (mine, source) = (s.Companies.Where(x => x.IntegrationId == i.Id).ToList(), SourceCompanies(s, sd, i));
                 foreach (var r in mine.Where(r => r.HaloCompanyId != 0 && string.IsNullOrEmpty(r.IntegrationCompanyId)))
-                    if (SourceCompanies(s, sd, i).FirstOrDefault(x => string.Equals(x.NameCompany, r.HaloCompanyName, StringComparison.OrdinalIgnoreCase)
+                    if (source.FirstOrDefault(x => string.Equals(x.NameCompany, r.HaloCompanyName, StringComparison.OrdinalIgnoreCase)
                         && mine.All(m => m.IntegrationCompanyId != x.IdCompany)) is { } match)
                         (r.IntegrationCompanyId, r.IntegrationCompanyName) = (match.IdCompany, match.NameCompany);
                 return Results.Ok(mine);
