@@ -28,7 +28,9 @@ public abstract class TenantPageTest : ServerPageTest
     }
 
     protected static void Click(IRenderedFragment page, string rowText, string title) => page.InvokeAsync(() =>
-        page.FindAll("tr").First(r => r.TextContent.Contains(rowText)).QuerySelector($"button[title='{title}']")!.Click()).Wait();
+        Row(page, rowText).QuerySelector($"button[title='{title}']")!.Click()).Wait();
+
+    protected static AngleSharp.Dom.IElement Row(IRenderedFragment page, string rowText) => page.FindAll("tr").First(r => r.TextContent.Contains(rowText));
 
     protected CompaniesIntegration Company(string haloName) => Server.Store.Companies.Single(c => c.HaloCompanyName == haloName);
 }
@@ -59,16 +61,18 @@ public class ClientManagementTests : TenantPageTest
         page.WaitForAssertion(() => Assert.All(Server.Store.ProcessedLines.Where(l => l.SourceCompanyName == "Juniper Lane Architects"),
             l => Assert.Equal(Company("Maple Street Bakery").Id, l.CompanyId)));
         Assert.Equal("c3e6a9b2-3333-4d4c-9e5f-7a8b9c0d1e23", Company("Maple Street Bakery").IntegrationCompanyId);
+        page.WaitForAssertion(() => Assert.Contains("Juniper Lane", Row(page, "Maple Street Bakery").TextContent)); // the page is back from the assignment
 
         Click(page, "Harborview Dental Group", "Edit");
         page.Find(".e-dialog label:contains('Do Not Invoice') input").Change(true);
         page.Find(".e-dialog button:contains('Save')").Click();
         page.WaitForAssertion(() => Assert.True(Company("Harborview Dental Group").ExcludeFromInvoice));
+        page.WaitForAssertion(() => Assert.True(Row(page, "Harborview Dental Group").QuerySelectorAll("input[type=checkbox]").Last().HasAttribute("checked"))); // its Exclude box, reloaded
 
         Click(page, "Cedar Ridge Logistics", "Assign Invoice");
         page.WaitForAssertion(() => page.Find(".e-dialog tr.e-row button[title='Assign']").Click(), TimeSpan.FromSeconds(5));
         page.WaitForAssertion(() => Assert.Equal("302", Company("Cedar Ridge Logistics").RecurringInvoice));
-        page.WaitForAssertion(() => Assert.Contains("302", page.FindAll("tr").First(r => r.TextContent.Contains("Cedar Ridge")).TextContent));
+        page.WaitForAssertion(() => Assert.Contains("302", Row(page, "Cedar Ridge").TextContent));
     }
 
     [Fact]

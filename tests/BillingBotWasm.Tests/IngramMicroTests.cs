@@ -27,8 +27,12 @@ public abstract class PaidIngramTenantTest : ServerPageTest
 
     protected IRenderedComponent<T> Open<T>() where T : IComponent => RenderComponent<T>(p => p.AddCascadingValue(User));
 
-    protected static void Click(IRenderedFragment page, string selector, string text) =>
-        page.WaitForElements(selector, Wait).First(e => e.TextContent.Contains(text)).Click();
+    /// <summary>Clicks the element with the text once it is there, found again and clicked in one step, so no render of a grid comes between them.</summary>
+    protected static void Click(IRenderedFragment page, string selector, string text)
+    {
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll(selector), e => e.TextContent.Contains(text)), Wait);
+        page.InvokeAsync(() => page.FindAll(selector).First(e => e.TextContent.Contains(text)).Click()).Wait();
+    }
 
     protected void Until(IRenderedFragment page, Action assertion)
     {
@@ -49,11 +53,15 @@ public abstract class PaidIngramTenantTest : ServerPageTest
         Until(page, () => Assert.Contains("Match Companies", page.Markup));
         page.FindAll(".e-dialog tbody tr").First(r => r.TextContent.Contains("Harborview")).QuerySelector("button")!.Click();
         Until(page, () => Assert.Contains(Server.Store.OrdersIngramMicro, o => o.OrderNumber == "40-81234" && o.CompanyId != null));
+        CompaniesIntegration Harborview() => Server.Store.Companies.Single(c => c.HaloCompanyName == "Harborview Dental Group");
+        IElement Summary() => page.FindAll("#GridSummary tbody tr").First(r => r.TextContent.Contains("Harborview"));
+        Until(page, () => Assert.Contains(Harborview().Id.ToString(), Summary().TextContent)); // the page is back from the mapping
         if (automapInvoice)
         {
             Click(page, "#GridSummary tbody tr", "Harborview");
             Click(page, "button.e-item", "Automap Invoices");
-            Until(page, () => Assert.NotEqual("0", Server.Store.Companies.Single(c => c.HaloCompanyName == "Harborview Dental Group").WorkingInvoice));
+            Until(page, () => Assert.NotEqual("0", Harborview().WorkingInvoice));
+            Until(page, () => Assert.Contains(Summary().QuerySelectorAll("td"), td => td.TextContent == Harborview().WorkingInvoice)); // and from the automap
         }
         Click(page, "#GridOrdenIngram tbody tr", "Harborview");
         Until(page, () => Assert.Contains("LW-DOCK-USBC", page.Find("#GridOrdenIngramLines").TextContent));

@@ -48,6 +48,10 @@ public class IntegrationsTests : PaidTenantTest
     private static void Pick(IRenderedComponent<Integrations> page, int select, string value) =>
         Act(() => page.FindAll("select")[select].Change(value));
 
+    /// <summary>Waits until the page is back from its save with the row configured: the grid shows again, with the row's Edit and Remove commands.</summary>
+    private static void WaitConfigured(IRenderedComponent<Integrations> page, int row) =>
+        page.WaitForAssertion(() => Assert.DoesNotContain("e-removeEditcommand", page.FindAll("#GridIntegration tr.e-row")[row].ClassName), TimeSpan.FromSeconds(10));
+
     [Fact]
     public async Task A_twilio_integration_is_tested_saved_listed_and_removed()
     {
@@ -96,6 +100,7 @@ public class IntegrationsTests : PaidTenantTest
         var pax8 = Assert.Single(Server.Store.Integrations);
         Assert.Equal(Server.Store.Tenants.Single().Authorization_Code_Pax8, pax8.AuthorizationCode);
         Assert.StartsWith("refresh.", pax8.RefreshTokenOAuth2);
+        WaitConfigured(page, 1);
         Click(page, "Add", 1);
         page.WaitForAssertion(() => Assert.Contains("Integration has already been configured!", Alerts().Last()), TimeSpan.FromSeconds(10));
     }
@@ -117,7 +122,8 @@ public class IntegrationsTests : PaidTenantTest
         Assert.False(page.Find("input[placeholder='Customer Number']").HasAttribute("disabled"));
         Type(page, "Customer Number", ingram.CustomerNumber);
         Press(page, "Save Settings");
-        page.WaitForAssertion(() => Assert.Equal(ingram.CustomerNumber, Assert.Single(Server.Store.Integrations).CustomerNumberIngram), TimeSpan.FromSeconds(10));
+        WaitConfigured(page, 3);
+        Assert.Equal(ingram.CustomerNumber, Assert.Single(Server.Store.Integrations).CustomerNumberIngram);
 
         Click(page, "Edit Integration", 3);
         Act(() => Assert.Equal(ingram.CustomerNumber, page.Find("input[placeholder='Customer Number']").GetAttribute("value")));

@@ -77,13 +77,12 @@ public class ReadyToInvoiceTests : ServerPageTest
 
     /// <summary>
     /// Clicks what find gives once it is there, outside the wait (the wait runs inside renders),
-    /// after the page's own async void handlers have had a moment to finish rendering.
+    /// found again and clicked in one step, so no render of a grid coming back between them.
     /// </summary>
     static void Click(IRenderedComponent<ReadToInvoice> page, Func<IElement?> find)
     {
         page.WaitForState(() => find() != null, Wait);
-        Thread.Sleep(300);
-        find()!.Click();
+        page.InvokeAsync(() => find()!.Click()).Wait();
     }
 
     static void Command(IRenderedComponent<ReadToInvoice> page, string rowText, string title) =>
@@ -161,6 +160,7 @@ public class ReadyToInvoiceTests : ServerPageTest
         Command(page, "Harborview Dental - Front Desk", "Map Halo Company");
         Command(page, "Harborview Dental Group", "Assign To Halo");
         page.WaitForAssertion(() => Assert.Contains(Server.Store.ProcessedLines, l => l.HaloCompanyId == 12), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Harborview Dental Group", page.Find("#GridSummary").TextContent), Wait); // the page is back from the mapping
         page.Find("input[type=checkbox]").Change(true);
         foreach (var product in new[] { "Voice Minutes Inbound", "SMS Outbound" })
         {
@@ -178,6 +178,7 @@ public class ReadyToInvoiceTests : ServerPageTest
         TaxCodes().Change(TaxCodes().QuerySelectorAll("option").First(o => o.TextContent == "Sales Tax 8.25%").GetAttribute("value"));
         page.Find(".e-dialog form").Submit();
         page.WaitForAssertion(() => Assert.Contains(Server.Store.ProcessedLines, l => l.QtyOrder == 2400 && l.TotalPrice == 24 && l.ItemTaxCode == "1"), Wait);
+        page.WaitForAssertion(() => Assert.Contains("2,400.00", Rows(page, "Harborview Dental - Front DeskVoice Minutes Inbound").Last().TextContent), Wait); // the line read again
         Command(page, "Harborview Dental - Front DeskVoice Minutes Inbound", "Edit"); // shows the chosen tax code again
         page.WaitForAssertion(() => Assert.Equal("Sales Tax 8.25%", TaxCodes().QuerySelector("option[selected]")?.TextContent), Wait);
         Click(page, () => page.FindAll(".e-dialog button").FirstOrDefault(b => b.TextContent == "Cancel"));

@@ -102,6 +102,19 @@ public sealed class StandInTokenProvider(string token) : IAccessTokenProvider
 }
 
 /// <summary>
+/// Replies to the pages as the browser's fetch does, never before the caller awaits: so a page renders
+/// (its toast among the rest) before its first reply, even when the in-process server answers at once.
+/// </summary>
+public sealed class FetchLikeReplies : DelegatingHandler
+{
+    protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+    {
+        await Task.Yield();
+        return await base.SendAsync(request, cancellationToken);
+    }
+}
+
+/// <summary>
 /// A page rendered as the program joins it: the first commit's Repository and DataProcessing
 /// classes over an HttpClient of the in-process server stand-in.
 /// </summary>
@@ -113,7 +126,7 @@ public abstract class ServerPageTest : TestContext
     protected ServerPageTest()
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
-        Services.AddSingleton(Server.CreateClient());
+        Services.AddSingleton(Server.CreateDefaultClient(new Uri("http://localhost/"), new FetchLikeReplies()));
         Services.AddScoped<IRepository, Repository>();
         Services.AddScoped<DataProcessingBillingBot>();
         Services.AddScoped<DataProcessingHalo>();
