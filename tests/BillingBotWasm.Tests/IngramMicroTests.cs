@@ -27,12 +27,8 @@ public abstract class PaidIngramTenantTest : ServerPageTest
 
     protected IRenderedComponent<T> Open<T>() where T : IComponent => RenderComponent<T>(p => p.AddCascadingValue(User));
 
-    /// <summary>Clicks the element with the text once it is there, found again and clicked in one step, so no render of a grid comes between them.</summary>
-    protected static void Click(IRenderedFragment page, string selector, string text)
-    {
-        page.WaitForAssertion(() => Assert.Contains(page.FindAll(selector), e => e.TextContent.Contains(text)), Wait);
-        page.InvokeAsync(() => page.FindAll(selector).First(e => e.TextContent.Contains(text)).Click()).Wait();
-    }
+    protected static void Click(IRenderedFragment page, string selector, string text) =>
+        Click(page, () => page.FindAll(selector).FirstOrDefault(e => e.TextContent.Contains(text)));
 
     protected void Until(IRenderedFragment page, Action assertion)
     {

@@ -75,16 +75,6 @@ public class ReadyToInvoiceTests : ServerPageTest
     static List<IElement> Rows(IRenderedComponent<ReadToInvoice> page, params string[] texts) =>
         page.FindAll("tr.e-row").Where(r => texts.Any(r.TextContent.Contains)).ToList();
 
-    /// <summary>
-    /// Clicks what find gives once it is there, outside the wait (the wait runs inside renders),
-    /// found again and clicked in one step, so no render of a grid coming back between them.
-    /// </summary>
-    static void Click(IRenderedComponent<ReadToInvoice> page, Func<IElement?> find)
-    {
-        page.WaitForState(() => find() != null, Wait);
-        page.InvokeAsync(() => find()!.Click()).Wait();
-    }
-
     static void Command(IRenderedComponent<ReadToInvoice> page, string rowText, string title) =>
         Click(page, () => page.FindAll("tr.e-row").LastOrDefault(r => r.TextContent.Contains(rowText) && r.QuerySelector($"button[title='{title}']") != null)
             ?.QuerySelector($"button[title='{title}']"));
