@@ -179,6 +179,7 @@ namespace BillingBotWasm.Client.Pages.AssignmentCharges.AssignmentChargesView
                 return;
             } catch (Exception ex)
             {
+                AllLocalEntities = null;
                 ToastSvc.Show("No fue posible obtener las estructuras asociadas a los companies seleccionados.", "Opss!", ToastType.Error);
                 return;
             }
