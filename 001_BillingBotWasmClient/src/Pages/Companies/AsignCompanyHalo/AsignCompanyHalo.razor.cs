@@ -49,12 +49,13 @@ namespace BillingBotWasm.Client.Pages.Companies.AsignCompanyHalo
             try
             {
                 // Assumes ChosenIgualar is not null; Save only calls this after its own null and
-                // zero check. On failure AllLocalEntities keeps its earlier value.
+                // zero check. On failure AllLocalEntities is cleared.
                 AllLocalEntities = await StructureService.GetLocalEntitiesVersion(ChosenIgualar.IgualarId, ChosenIgualar.VersionId);
                 return;
             }
             catch (Exception ex)
             {
+                AllLocalEntities = null;
                 ToastSvc.Show("No fue posible obtener las estructuras asociadas a los companies seleccionados.", "Opss!", ToastType.Error);
                 return;
             }
