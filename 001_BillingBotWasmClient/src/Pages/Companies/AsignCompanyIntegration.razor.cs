@@ -49,8 +49,8 @@ namespace BillingBotWasm.Client.Pages.Companies
 
         /// <summary>
         /// Links the service-desk company to the chosen unmatched company, then moves that
-        /// company's processed lines onto it. A failed call is shown but the later steps still run,
-        /// so the lines move even if the link was not saved.
+        /// company's processed lines onto it. If the link is not saved the error is shown and the
+        /// lines are left as they are; other failed calls are shown but the later steps still run.
         /// </summary>
         public async Task UpdateCompany(CompaniesUnassigned companyUnassigned)
         {
@@ -67,6 +67,8 @@ namespace BillingBotWasm.Client.Pages.Companies
                 if (response.IsError)
                 {
                     await showMessage.ShowMessageError(response.Message);
+                    await CloseAsignCompanyIntegration(false);
+                    return;
                 }
 
                 // HelpId carries the chosen company's id to the lookup, so only lines whose source
