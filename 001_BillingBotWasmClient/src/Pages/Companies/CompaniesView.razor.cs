@@ -580,6 +580,7 @@ public class CompaniesView : ComponentBase
         try
         {
             loadingInvoices = true;
+            HaloInvoices = null!;
             // The invoices are fetched for company, so company must already hold the clicked row.
             // OnCommandClicked sets it before this call.
             var response = await dataProcessingHalo.GetHaloInvoicesByClientIdAsync(userData, company.HaloCompanyId.ToString()!);
@@ -648,6 +649,8 @@ public class CompaniesView : ComponentBase
                 SourceError = "CompaniesView.UpdateFromHalo",
                 TypeError = "Log_client"
             };
+            loading = false;
+            loadCompanies = false;
             await dataProcessingBillingBot.CreateLogError(newLog);
 
             await showMessage.ShowMessageError(await showMessage.MessageLogError() + " " + error.Message);
@@ -698,7 +701,7 @@ public class CompaniesView : ComponentBase
                     else
                     {
                         await LoadInvoicesByClientHalo();
-                        AsignInvoiceHaloVisible = true;
+                        AsignInvoiceHaloVisible = HaloInvoices != null;
 
                         // This handler is async void, so the render that follows the event fires
                         // when the handler reaches its first await, before the invoices arrive.
@@ -714,7 +717,7 @@ public class CompaniesView : ComponentBase
                 else
                 {
                     await LoadInvoicesByClientHalo();
-                    AsignInvoiceHaloVisible = true;
+                    AsignInvoiceHaloVisible = HaloInvoices != null;
                     // This render is needed for the same reason as the one in the company-override
                     // branch above: the invoices load after the automatic render has already run.
                     StateHasChanged();
