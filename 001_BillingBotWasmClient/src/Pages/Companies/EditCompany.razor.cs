@@ -60,6 +60,7 @@ namespace BillingBotWasm.Client.Pages.Companies
         /// </summary>
         protected override async Task OnParametersSetAsync()
         {
+            checkedValueAssignInvoice = string.Empty;
           
             if (Company.AssignNewInvoice)
             {               
