@@ -43,6 +43,16 @@ public class ShowInvoiceHalo : ComponentBase
     {
     }
 
+    private async Task ToolbarClickHandler(Syncfusion.Blazor.Navigations.ClickEventArgs args)
+    {
+        if (args.Item.Id == "Grid_excelexport")
+            await Grid.ExportToExcelAsync();
+        else if (args.Item.Id == "Grid_pdfexport")
+            await Grid.ExportToPdfAsync();
+        else if (args.Item.Id == "Grid_csvexport")
+            await Grid.ExportToCsvAsync();
+    }
+
     SfGrid<BillingBotWasm.Shared.Entities.Halo.GetInvoiceWithItems.HaloLineInvoice> Grid;
     private TextAlign left = TextAlign.Left;
     private TextAlign center = TextAlign.Center;
@@ -172,6 +182,8 @@ public class ShowInvoiceHalo : ComponentBase
                     // LoadRecords does nothing, so the grid's load event triggers no data fetch.
                     // All data comes from DataSource.
                     grid.AddComponentParameter(61, "OnLoad", EventCallback.Factory.Create<object>(this, LoadRecords));
+                    grid.AddComponentParameter(62, "OnToolbarClick",
+                        EventCallback.Factory.Create<Syncfusion.Blazor.Navigations.ClickEventArgs>(this, ToolbarClickHandler));
                     grid.CloseComponent();
 
                     grid.OpenComponent<GridFilterSettings>(63);
