@@ -67,6 +67,10 @@ namespace BillingBotWasm.Client.Pages.ImportsCSV
                         var dataString = s.Text.Encoding.UTF8.GetString(data.ToArray());
                         data.Close();
 
+                        GridField.Clear();
+                        FieldsCsv.Clear();
+                        FieldName.Clear();
+
                         //Read Header
                         ReadHeaderCsv(dataString);
 
@@ -302,8 +306,8 @@ namespace BillingBotWasm.Client.Pages.ImportsCSV
         {
             for (int i = 0; i < FieldHeaders.Count; i++)
             {
-                // Appends to the parent's list without clearing it, so a second upload adds
-                // further names after the first set.
+                // Appends to the parent's list; OnChange clears it before each upload, so only
+                // the current file's names are present.
                 FieldName.Add("NameField" + (i + 1).ToString());
             }
         }
@@ -502,8 +506,8 @@ namespace BillingBotWasm.Client.Pages.ImportsCSV
 
                         contentBuilder.OpenComponent<SfGrid<ExpandoObject>>(44);
                         contentBuilder.AddAttribute(45, "ID", "Grid");
-                        // Binds to the parent's GridField list, so rows from every upload appear
-                        // here.
+                        // Binds to the parent's GridField list, so rows from the current upload
+                        // appear here.
                         contentBuilder.AddAttribute(46, "DataSource", GridField);
                         contentBuilder.AddAttribute(47, "Height", "400");
                         contentBuilder.AddAttribute(48, "Width", "100%");
@@ -544,7 +548,7 @@ namespace BillingBotWasm.Client.Pages.ImportsCSV
                             gridBuilder.AddAttribute(79, "ChildContent", (RenderFragment)(columnsBuilder =>
                             {
                                 // Columns follow FieldHeaders order; FieldName[a] must exist for
-                                // each header, which LoadNameFields ensures for the first upload.
+                                // each header, which LoadNameFields ensures for each upload.
                                 for (int a = 0; a < FieldHeaders.Count; a++)
                                 {
                                     // The same sequence numbers repeat on each pass of the loop,
