@@ -178,6 +178,7 @@ namespace BillingBotWasm.Client.Pages.IngramMicro
                 if (companyByIntegrationCompanyName.IsError)
                 {
                     await showMessage.ShowMessageError(companyByIntegrationCompanyName.Message);
+                    return;
                 }
                 else
                 {
