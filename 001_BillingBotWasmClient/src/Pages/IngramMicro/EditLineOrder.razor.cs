@@ -67,9 +67,9 @@ namespace BillingBotWasm.Client.Pages.IngramMicro
             builder.AddComponentParameter(3, "ShowCloseIcon", false);
             builder.AddComponentParameter(4, "Header", "");
             builder.AddComponentParameter(5, "Visible", EditOrderLineVisible);
-            // Keeps EditOrderLineVisible in step when the dialog hides itself, so DialogClose and
-            // the next render read the real state.
-            builder.AddComponentParameter(6, "VisibleChanged", EventCallback.Factory.Create<bool>(this, value => EditOrderLineVisible = value));
+            // Keeps EditOrderLineVisible in step when the dialog hides itself, passing a hide to
+            // DialogClose so the parent is told, and the next render reads the real state.
+            builder.AddComponentParameter(6, "VisibleChanged", EventCallback.Factory.Create<bool>(this, async value => { if (!value) await DialogClose(value); else EditOrderLineVisible = value; }));
             builder.AddAttribute(7, "ChildContent", (RenderFragment)(dialogBuilder =>
             {
                 dialogBuilder.OpenComponent<DialogTemplates>(8);
@@ -537,6 +537,7 @@ namespace BillingBotWasm.Client.Pages.IngramMicro
         private async Task DialogClose(Object args)
         {
             bool result = false;
+            valueHaloItem = 0;
 
             if (EditOrderLineVisible)
             {
