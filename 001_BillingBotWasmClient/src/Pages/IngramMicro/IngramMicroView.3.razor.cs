@@ -549,7 +549,9 @@ namespace BillingBotWasm.Client.Pages.IngramMicro
                 if (resultProducts.IsError)
                 {
                     await showMessage.ShowMessageError(resultProducts.Message);
-                    // This return leaves loading and loadInvoiceLines set to true.
+                    // Both loading flags are cleared before this return.
+                    loading = false;
+                    loadInvoiceLines = false;
                     return;
                 }
 
@@ -578,9 +580,9 @@ namespace BillingBotWasm.Client.Pages.IngramMicro
                     {
                         GridLineSumary = GridLineSumary.Where(g => String.IsNullOrEmpty(g.WithoutHalo)).ToList();
                     }
-                    // This indexes the first order, so an import that returns no orders throws
-                    // here. The catch block then logs it, and both loading flags stay true.
-                    GridDataLines = allGridData[0].OrderLinesIngramMicro.ToList();
+                    // This takes the lines of the first order, or an empty list when the import
+                    // returns no orders.
+                    GridDataLines = allGridData.Any() ? allGridData[0].OrderLinesIngramMicro.ToList() : new List<OrderLineIngramMicro>();
                 }
                 loading = false;
                 loadInvoiceLines = false;
