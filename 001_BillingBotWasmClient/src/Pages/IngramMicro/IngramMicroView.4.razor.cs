@@ -130,7 +130,7 @@ namespace BillingBotWasm.Client.Pages.IngramMicro
                     List<OrderIngramMicro> ListOrderIngramMicro = allGridData.Where(g => g.SourceCompanyName == companysumary!.SourceCompanyName).ToList();
                     OrdersAssignmentCharges.AddRange(ListOrderIngramMicro);
                 }
-                if (LinesAssignmentCharges.Count == 0)
+                if (OrdersAssignmentCharges.Count == 0)
                 {
                     await showMessage.ShowMessageError("No records selected");
                     return;
