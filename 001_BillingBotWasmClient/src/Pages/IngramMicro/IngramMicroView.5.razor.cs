@@ -336,11 +336,12 @@ namespace BillingBotWasm.Client.Pages.IngramMicro
 
                 }
                 var updateInvoiceLine = await dataProcessingBillingBot.UpdateEditLineOrder(orderLineIngramMicroDto);
-                // An update error is only shown and not returned. The charge call below still
-                // runs, and the line and the charge can then disagree.
+                // An update error is shown and ends the toggle, so the charge is left untouched
+                // and the line and the charge stay in step.
                 if (updateInvoiceLine.IsError)
                 {
                     await showMessage.ShowMessageError(updateInvoiceLine.Message);
+                    return;
                 }
                 if (DeletePrevius)
                 {
@@ -359,7 +360,7 @@ namespace BillingBotWasm.Client.Pages.IngramMicro
                     }
                 }
                 // Uses the server's copy of the line, so the grid shows the saved ExcludeLine and
-                // link. If the update failed, Entry may be missing and this throws into the catch.
+                // link.
                 await GridLines.SetRowDataAsync(updateInvoiceLine.Entry.Id, updateInvoiceLine.Entry);
                 await GridLines.ClearSelectionAsync();
                 await GridLines.Refresh();

@@ -432,13 +432,13 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
                 }
                 else { ProcessedLineDto.AssignmentChargesId = null; }
 
-                // The line update runs before the assignment charge change, and a failed update
-                // only shows a message. The create or delete below still runs, so the line and its
-                // charge can end up out of step.
+                // The line update runs before the assignment charge change. A failed update is
+                // shown and ends the toggle, so the line and its charge stay in step.
                 var updateInvoiceLine = await dataProcessingBillingBot.UpdateEditInvoiceLine(ProcessedLineDto);
                 if (updateInvoiceLine.IsError)
                 {
                     await showMessage.ShowMessageError(updateInvoiceLine.Message);
+                    return;
                 }
 
                 if (DeletePrevius) {
