@@ -469,6 +469,7 @@ namespace BillingBotWasm.Client.Pages.Integrations
             }
             catch (Exception e)
             {
+                UpdateIntegrationVisible = false;
                 // Guid.Parse throws if TenantId is not a valid Guid. That would escape this
                 // handler before the error is logged or shown.
                 var logIntegracion = new LogError
