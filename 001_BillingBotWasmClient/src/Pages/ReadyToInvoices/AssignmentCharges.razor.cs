@@ -59,6 +59,7 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
         {
             // In company mode only the first line yields a rule, because the rule leaves out
             // product fields; in product mode every line yields its own rule.
+            listAssignmentCharges = new List<AssignmentCharge>();
             var processofChanged = false;
             foreach (var item in LinesAssignmentCharges)
             {
@@ -111,8 +112,8 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
                 await showMessage.ShowMessageError(responseUpdateLine.Message);
             }
 
-            // Rules collect in a field that this method never clears, so a second Assign in the
-            // same component instance sends the earlier rules again as well.
+            // Rules collect in a field that this method resets at its start, so only the rules of
+            // this assignment are sent.
             AssignmentchargesRequest assignmentchargesRequest = new AssignmentchargesRequest
             {
                 AssignmentCharges = listAssignmentCharges, userData = userData
