@@ -63,9 +63,9 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
             builder.AddAttribute(3, "ShowCloseIcon", false);
             builder.AddAttribute(4, "Header", "");
             builder.AddAttribute(5, "Visible", EditInvoiceLineVisible);
-            // Keeps the local flag in step when the dialog hides itself, so DialogClose can tell
-            // whether the close was already handled.
-            builder.AddAttribute(6, "VisibleChanged", EventCallback.Factory.Create<bool>(this, value => EditInvoiceLineVisible = value));
+            // Mirrors only a show into the local flag. A hide is left for DialogClose, so it can
+            // tell whether the close was already handled.
+            builder.AddAttribute(6, "VisibleChanged", EventCallback.Factory.Create<bool>(this, value => { if (value) EditInvoiceLineVisible = value; }));
             builder.AddAttribute(7, "ChildContent", (RenderFragment)(dialogBuilder =>
             {
                 dialogBuilder.OpenComponent<Syncfusion.Blazor.Popups.DialogTemplates>(0);
@@ -182,7 +182,7 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
             builder.CloseComponent();
             builder.CloseElement();
             // Only this box recalculates totals, on blur. Changing quantity or unit cost alone
-            // leaves the totals as they were until Unit Price loses focus.
+            // leaves the totals as they were until Unit Price loses focus or the line is saved.
             AddAmountBox(builder, 38, "col-2", "Unit Price", false, true, ProcessedLineDto.UnitPrice, value => ProcessedLineDto.UnitPrice = value, () => ProcessedLineDto.UnitPrice, () => ProcessedLineDto.UnitPrice);
             AddAmountBox(builder, 39, "col-2", "Unit Cost", false, false, ProcessedLineDto.UnitCost, value => ProcessedLineDto.UnitCost = value, () => ProcessedLineDto.UnitCost, () => ProcessedLineDto.TotalPrice);
             // The totals are read-only and change only through LiquidateItem.
@@ -372,6 +372,7 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
         private async Task Save()
         {
             EditInvoiceLineVisible = false;
+            LiquidateItem(null);
             await UpdateInvoiceLine();
             await CloseEditInvoiceLine(true);
         }
