@@ -127,11 +127,14 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
                 if (!string.IsNullOrEmpty(userData.IntegrationIdReadToInvoice))
                 {
                     userData.IntegrationId = userData.IntegrationIdReadToInvoice;
-                    IntegrationDto? iIntegration = IntegrationsTenant.FirstOrDefault(item => item.Id.ToString() == userData.IntegrationId);
-                    IntegrationsProcess = iIntegration.CodeIntegration;
-                    userData.CodeIntegration = iIntegration.CodeIntegration;
-                    await LoadIntegration();
-                    await LoadCompanies();
+                    IntegrationDto? iIntegration = IntegrationsTenant?.FirstOrDefault(item => item.Id.ToString() == userData.IntegrationId);
+                    if (iIntegration != null)
+                    {
+                        IntegrationsProcess = iIntegration.CodeIntegration;
+                        userData.CodeIntegration = iIntegration.CodeIntegration;
+                        await LoadIntegration();
+                        await LoadCompanies();
+                    }
                 }
                 // Lines load only when an integration id is present; otherwise the grid stays
                 // empty until the user picks one.
