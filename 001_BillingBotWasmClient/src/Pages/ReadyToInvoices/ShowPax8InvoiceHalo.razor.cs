@@ -106,10 +106,14 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
                         grid.AddComponentParameter(39, "Type", FilterType.FilterBar);
                         grid.CloseComponent();
 
+                        grid.OpenComponent<GridEvents<ProcessedLine>>(124);
+                        grid.AddComponentParameter(125, "OnToolbarClick", EventCallback.Factory.Create<Syncfusion.Blazor.Navigations.ClickEventArgs>(this, ToolbarClickHandler));
+                        grid.CloseComponent();
+
                         grid.OpenComponent<GridEditSettings>(40);
-                        grid.AddComponentParameter(41, "AllowAdding", true);
-                        grid.AddComponentParameter(42, "AllowEditing", true);
-                        grid.AddComponentParameter(43, "AllowDeleting", true);
+                        grid.AddComponentParameter(41, "AllowAdding", false);
+                        grid.AddComponentParameter(42, "AllowEditing", false);
+                        grid.AddComponentParameter(43, "AllowDeleting", false);
                         grid.AddComponentParameter(44, "Mode", EditMode.Dialog);
                         grid.CloseComponent();
 
@@ -263,6 +267,13 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
         public async Task RowSelectHandler(RowSelectEventArgs<HaloInvoice> args)
         {
 
+        }
+
+        private async Task ToolbarClickHandler(Syncfusion.Blazor.Navigations.ClickEventArgs args)
+        {
+            if (args.Item.Id == "Grid_excelexport") await Grid.ExportToExcelAsync();
+            else if (args.Item.Id == "Grid_pdfexport") await Grid.ExportToPdfAsync();
+            else if (args.Item.Id == "Grid_csvexport") await Grid.ExportToCsvAsync();
         }
 
         /// <summary>
