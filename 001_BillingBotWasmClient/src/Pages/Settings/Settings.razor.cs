@@ -417,9 +417,9 @@ namespace BillingBotWasm.Client.Pages.Settings
                     await showMessage.ShowMessageError(GetTenantResult.Message);
                     return GetTenantResult.Message;
                 }
-                if (GetTenantResult.Message == "NO TENANT")
+                if (GetTenantResult.Message == "NO TENANT" || GetTenantResult.IsError)
                 {
-                    TenantSettings = null;
+                    TenantSettings = new TenantDTO();
                 }
                 else
                 {
@@ -434,7 +434,7 @@ namespace BillingBotWasm.Client.Pages.Settings
                 BillingBotWasm.Shared.Entities.LogError logert = new BillingBotWasm.Shared.Entities.LogError { Id = Guid.NewGuid(), TenantId = Guid.Parse(UserData.TenantId), MessageError = "Error. " + ex.Message + " - " + ex.StackTrace, DateTimeError = DateTime.Now, SourceError = "Settings.LoadUserData", TypeError = "Log_client" };
                 await dataProcessingBillingBot.CreateLogError(logert);
                 await showMessage.ShowMessageError(await showMessage.MessageLogError() + " " + ex.Message);
-                return "";
+                return "Error. " + ex.Message;
             }
         }
         //Update TenantSettings
