@@ -57,7 +57,10 @@ public partial class Setup
     protected override async Task OnInitializedAsync()
     {
         await LoadUserRol();
-        await RunSetupSequence();
+        if (DataTenant != null)
+        {
+            await RunSetupSequence();
+        }
 
     }
     /// <summary>
@@ -176,7 +179,7 @@ public partial class Setup
             LogError logError = new LogError()
             {
                 Id = Guid.NewGuid(),
-                TenantId = Guid.Parse(UserData.TenantId),
+                TenantId = Guid.TryParse(UserData.TenantId, out var tenantGuid) ? tenantGuid : Guid.Empty,
                 MessageError = "Error. " + ex.Message + " - " + ex.StackTrace,
                 DateTimeError = DateTime.Now,
                 SourceError = "Setup.LoadUserRol",
@@ -242,7 +245,7 @@ public partial class Setup
             LogError logError = new LogError()
             {
                 Id = Guid.NewGuid(),
-                TenantId = Guid.Parse(UserData.TenantId),
+                TenantId = Guid.TryParse(UserData.TenantId, out var tenantGuid) ? tenantGuid : Guid.Empty,
                 MessageError = "Error. " + ex.Message + " - " + ex.StackTrace,
                 DateTimeError = DateTime.Now,
                 SourceError = "Setup.LoadUserData",
