@@ -129,9 +129,12 @@ namespace BillingBotWasm.Client.Repositories
 
         public async Task<BaseResponse<string>> SendSupportRequest(SupportRequestDTO payload)
         {
-            // The repository result is never checked, so this always reports success, even when
-            // the request fails at the transport or on the server.
-            await repositorio.Post<SupportRequestDTO, BaseResponse<string>>("api/Tenants/SendSupportRequest", payload);
+            // A failed post is reported as an error so the caller can tell the user.
+            var httpResponse = await repositorio.Post<SupportRequestDTO, BaseResponse<string>>("api/Tenants/SendSupportRequest", payload);
+            if (httpResponse.Error)
+            {
+                return new BaseResponse<string> { IsError = true, Message = httpResponse.ErrorMessage };
+            }
             return new BaseResponse<string>
             {
                 IsError = false,

@@ -354,7 +354,12 @@ namespace BillingBotWasm.Client.Shared
             // The tenant is taken from the signed-in user's data, not from the form, just before
             // sending.
             SupportRequest.TenantId = UserData.TenantId;
-            await dataProcessingBillingBot.SendSupportRequest(SupportRequest);
+            var response = await dataProcessingBillingBot.SendSupportRequest(SupportRequest);
+            if (response.IsError)
+            {
+                await showMessage.ShowMessageError(response.Message);
+                return;
+            }
             await showMessage.ShowMessageExitoso("Support request received. We'll be in touch soon.");
             // Both dialogs close after a send, because the support dialog is opened from within
             // the help dialog.
