@@ -102,6 +102,7 @@ namespace BillingBotWasm.Client.Repositories
                 return new BaseResponse<string> { IsError = true, Message = httpResponse.ErrorMessage };
             }
             var tenant = httpResponse.Response;
+            if (tenant.IsError) return tenant;
             return new BaseResponse<string> { IsError = false, Message = "Update Authorization Code Pax8 Successful", Entry = tenant.Entry };
         }
 
@@ -113,6 +114,7 @@ namespace BillingBotWasm.Client.Repositories
                 return new BaseResponse<string> { IsError = true, Message = httpResponse.ErrorMessage };
             }
             var tenant = httpResponse.Response;
+            if (tenant.IsError) return tenant;
             return new BaseResponse<string> { IsError = false, Message = "Update HaloPSA Keys Successful", Entry = tenant.Entry };
         }
 
@@ -124,6 +126,7 @@ namespace BillingBotWasm.Client.Repositories
                 return new BaseResponse<string> { IsError = true, Message = httpResponse.ErrorMessage };
             }
             var tenant = httpResponse.Response;
+            if (tenant.IsError) return tenant;
             return new BaseResponse<string> { IsError = false, Message = "Update Pax8 Keys Successful", Entry = tenant.Entry };
         }
 

@@ -68,9 +68,10 @@ namespace BillingBotWasm.Client.Repositories
                     Message = message
                 };
             }
-            // The server wraps the result in a BaseResponse, but only its Entry is passed on; its
-            // IsError and Message are dropped and success is always reported.
+            // The server wraps the result in a BaseResponse; a failure it reports is passed back
+            // as is, otherwise only its Entry is passed on with a fixed success message.
             var response = httpResponse.Response;
+            if (response.IsError) return response;
 
             return new BaseResponse<string>
             {

@@ -76,9 +76,10 @@ namespace BillingBotWasm.Client.Repositories
                     Message = message
                 };
             }
-            // Only Entry of the server's reply is returned; its IsError and Message are replaced
-            // by a fixed success.
+            // A failure the server reports is passed back as is; otherwise only Entry of its reply
+            // is returned, with a fixed success message.
             var response = httpResponse.Response;
+            if (response.IsError) return response;
 
             return new BaseResponse<string>
             {
