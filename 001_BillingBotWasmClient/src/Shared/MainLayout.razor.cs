@@ -414,8 +414,12 @@ namespace BillingBotWasm.Client.Shared
             {
                 // This sets UserData.CodeIntegration to "pax8" and UserData.IntegrationId, which
                 // the refresh call and the success message read. It catches its own errors and
-                // returns normally, so the refresh below still runs after a failed load.
+                // returns normally, so the refresh below stops when no integration was loaded.
                 await LoadIntegrationPax8();
+                if (integration == null || integration.Id == default)
+                {
+                    return;
+                }
                 var responsePax8 = await dataProcessingPax8.GetTokenPax8RefreshAsync(UserData);
 
                 if (responsePax8.IsError)
@@ -501,7 +505,7 @@ namespace BillingBotWasm.Client.Shared
                     return;
                 }
                 // After an error response, integration stays as an empty new object. The refresh
-                // then maps from that empty object.
+                // then stops without saving.
                 integration = responseIntegration.Entry;
                 UserData.IntegrationId = integration.Id.ToString();
             }
