@@ -124,6 +124,14 @@ public class IngramMicroTests : PaidIngramTenantTest
         Until(page, () => Assert.Contains(Alerts(), a => a.Contains("No companies selected!")));
         Assert.Empty(Server.Store.HaloProcessedLines);
         Assert.Single(Server.Store.Companies);
+
+        // A month with no orders imports none, and the page comes back from its spinner.
+        var months = page.Find("select");
+        months.Change(months.QuerySelectorAll("option").Last().GetAttribute("value"));
+        Click(page, "button.e-item", "Import Orders");
+        Until(page, () => Assert.Empty(page.FindAll(".spinner-border")));
+        Assert.Empty(page.FindAll("#GridSummary tbody tr.e-row"));
+        Assert.Empty(Server.Store.LogErrors);
     }
 
     [Fact]

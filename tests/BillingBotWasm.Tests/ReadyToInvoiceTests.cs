@@ -158,12 +158,13 @@ public class ReadyToInvoiceTests : ServerPageTest
             Command(page, "Voice and SMS Usage", "Assign");
             page.WaitForAssertion(() => Assert.Contains("Yes", Rows(page, "Harborview Dental - Front Desk" + product).Last().TextContent), Wait);
         }
-        // Edited to 2400 at 0.010 (the cost stays), with a tax code from Halo's list.
+        // Edited to 2400 at 0.010 (the cost stays), with a tax code from Halo's list; the quantity
+        // is typed after Unit Price has lost focus, and the saved total still counts it.
         Command(page, "Harborview Dental - Front DeskVoice Minutes Inbound", "Edit");
         page.WaitForAssertion(() => Assert.Contains("Sales Tax 8.25%", page.Find(".e-dialog").TextContent), Wait);
-        page.Find(".e-dialog input[placeholder='Qty Order']").Change("2400");
         page.Find(".e-dialog input[placeholder='Unit Price']").Change("0.01");
         page.Find(".e-dialog input[placeholder='Unit Price']").Blur();
+        page.Find(".e-dialog input[placeholder='Qty Order']").Change("2400");
         IElement TaxCodes() => page.FindAll(".e-dialog select")[2];
         TaxCodes().Change(TaxCodes().QuerySelectorAll("option").First(o => o.TextContent == "Sales Tax 8.25%").GetAttribute("value"));
         page.Find(".e-dialog form").Submit();
