@@ -99,4 +99,16 @@ public class SetupPax8Tests : ServerPageTest
         Assert.Contains("Error!", page.Markup);
         Assert.Contains("ERROR in", page.Markup);
     }
+
+    [Fact]
+    public async Task Setup_sends_a_user_without_a_tenant_to_create_one_and_syncs_nothing()
+    {
+        await SignInAs("newcomer@example.com", "NewTenant");
+
+        var page = RenderComponent<Setup>(p => p.AddCascadingValue(new UserData { PrimaryUserEmail = "newcomer@example.com", CodeIntegration = "pax8" }));
+        var nav = Services.GetRequiredService<NavigationManager>();
+        page.WaitForAssertion(() => Assert.EndsWith("/CreateTenant", nav.Uri), TimeSpan.FromSeconds(10));
+        // Nothing is synced: the status never leaves its first line.
+        Assert.ThrowsAny<Exception>(() => page.WaitForAssertion(() => Assert.DoesNotContain("Initializing setup...", page.Markup), TimeSpan.FromSeconds(2)));
+    }
 }
