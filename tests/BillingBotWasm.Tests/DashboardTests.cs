@@ -8,7 +8,7 @@ using DashboardModel = BillingBotWasm.Shared.Models.Dashboard.Dashboard;
 
 namespace BillingBotWasm.Tests;
 
-/// <summary>Issue 9: the dashboard, computed by the stand-in from its Pax8 records.</summary>
+/// <summary>The dashboard, computed by the stand-in from its Pax8 records.</summary>
 public class DashboardTests : ServerPageTest
 {
     IRenderedComponent<DashboardView> Open(string email) =>

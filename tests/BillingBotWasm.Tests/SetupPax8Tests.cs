@@ -9,7 +9,7 @@ using Xunit;
 
 namespace BillingBotWasm.Tests;
 
-/// <summary>Issue 7: the setup wizard and Pax8's OAuth2 authorisation.</summary>
+/// <summary>The setup wizard and Pax8's OAuth2 authorisation.</summary>
 public class SetupPax8Tests : ServerPageTest
 {
     /// <summary>A tenant with a Pax8 integration on its old client keys, made through the stand-in's URLs.</summary>
