@@ -139,7 +139,7 @@ public abstract class ServerPageTest : TestContext
         Services.AddAutoMapper(cfg => cfg.AddProfile<AutomapperPerfiles>());
         Services.AddBlazoredLocalStorage();
         Services.AddSingleton<IConfiguration>(new ConfigurationBuilder()
-            .AddJsonFile(Path.Combine(ApiServerHost.RepoRoot, "001_BillingBotWasmClient", "src", "wwwroot", "appsettings.json")).Build());
+            .AddJsonFile(Path.Combine(ApiServerHost.RepoRoot, "BillingBotWasm.Client", "wwwroot", "appsettings.json")).Build());
         Auth = this.AddTestAuthorization();
     }
 
