@@ -271,9 +271,18 @@ namespace BillingBotWasm.Client.Pages.ReadyToInvoices
 
         private async Task ToolbarClickHandler(Syncfusion.Blazor.Navigations.ClickEventArgs args)
         {
-            if (args.Item.Id == "Grid_excelexport") await Grid.ExportToExcelAsync();
-            else if (args.Item.Id == "Grid_pdfexport") await Grid.ExportToPdfAsync();
-            else if (args.Item.Id == "Grid_csvexport") await Grid.ExportToCsvAsync();
+            switch (args.Item.Text)
+            {
+                case "PDF Export":
+                    await Grid.ExportToPdfAsync();
+                    break;
+                case "Excel Export":
+                    await Grid.ExportToExcelAsync();
+                    break;
+                case "CSV Export":
+                    await Grid.ExportToCsvAsync();
+                    break;
+            }
         }
 
         /// <summary>
