@@ -197,7 +197,6 @@ public abstract class ServerPageTest : TestContext
             .WaitForAssertion(() => JSInterop.VerifyInvoke("closeCurrentTab"), TimeSpan.FromSeconds(10));
     }
 
-    /// <summary>The input of the label that reads so; a value changed as the browser does; the option of a select picked by its text.</summary>
     /// <summary>
     /// Clicks what find gives once it is there, outside the wait (the wait runs inside renders),
     /// found again and clicked in one step, so no render of a grid comes between them.
@@ -208,6 +207,7 @@ public abstract class ServerPageTest : TestContext
         page.InvokeAsync(() => find()!.Click()).Wait();
     }
 
+    /// <summary>The input of the label that reads so; a value changed as the browser does; the option of a select picked by its text.</summary>
     protected static IElement Box(IRenderedFragment page, string label) => page.FindAll("label").First(l => l.TextContent.Contains(label)).QuerySelector("input")!;
     protected static Task Set(IElement e, object value) => e.ChangeAsync(new ChangeEventArgs { Value = value });
     protected static Task Pick(IRenderedFragment page, int select, string text)
